@@ -1,0 +1,111 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Cat.LogSystem;
+using System.Linq;
+using Cat.CatCulling;
+
+namespace DebugUtils
+{
+    public class GameCustomDebug
+    {
+        static readonly CatLog<GameCustomDebug> Log = new CatLog<GameCustomDebug>();
+
+        public static System.Action<bool> OnCustomDebugToggled;
+
+        static bool _customDebugEnabled;
+
+        /// <summary>
+        /// The setter logs timing at error level, hides the curtain and notifies listeners on every
+        /// set, even if the value is unchanged.
+        /// </summary>
+        public static bool CustomDebugEnabled { get { return _customDebugEnabled; } set { _customDebugEnabled = value; Log.Error("CustomDebugToggled:{0} RealTimeSinceStartup:{1} Time:{2} DeltaTime:{3}", _customDebugEnabled, Time.realtimeSinceStartup, Time.time, Time.deltaTime); Singleton<GameManager>.instance.UIManager.HideBlackCourtain(0f); if (OnCustomDebugToggled != null) OnCustomDebugToggled.Invoke(_customDebugEnabled); } }
+
+        public static void PrintAllNotCullableAnimators()
+        {
+            int notCullableAnimators = 0;
+
+            Animator[] all = GameObject.FindObjectsOfType<Animator>();
+
+            // Only animators not set to CullCompletely and lacking a CullableMonobehaviour are
+            // logged.
+            IEnumerable<Animator> onlyNotCullable = all.Where(o => o.cullingMode != AnimatorCullingMode.CullCompletely);
+
+            foreach (var item in onlyNotCullable)
+            {
+                CullableMonobehaviour cullable = item.gameObject.GetComponent<CullableMonobehaviour>();
+
+                if(!cullable)
+                {
+                    Debug.Log("Not cullable animator:" + item.name, item.gameObject);
+                    notCullableAnimators++;
+                }
+            }
+        }
+
+        public static void PrintAllColliders()
+        {
+            // The count is kept locally and never returned or logged.
+            int numColliders = 0;
+
+            Collider2D[] all = GameObject.FindObjectsOfType<Collider2D>();
+
+            foreach (var item in all)
+            {
+                if(item.isActiveAndEnabled)
+                    numColliders++;
+            }
+        }
+
+        /// <summary>
+        /// Scans every loaded assembly for types whose name contains Collider2D and that have a
+        /// method with OnCollision or OnTrigger in its name, then counts scene objects holding such
+        /// components.
+        /// </summary>
+        public static void PrintAllComponentsWithPhysicsImplementations()
+        {
+            List<System.Type> implementations = new List<System.Type>();
+
+            Assembly[] allAsmbl = System.AppDomain.CurrentDomain.GetAssemblies();
+
+            foreach (var item in allAsmbl)
+            {
+                // GetTypes can throw for assemblies with types that fail to load.
+                System.Type[] types = item.GetTypes();
+                foreach (var _item in types)
+                {
+                    if (!_item.Name.Contains("Collider2D"))
+                        continue;
+
+                    MethodInfo[] methods = _item.GetMethods();
+                    foreach (var method in methods)
+                    {
+                        if(method.Name.Contains("OnCollision") || method.Name.Contains("OnTrigger"))
+                        {
+                            if(!implementations.Contains(_item))
+                            {
+                                implementations.Add(_item);
+                                break;
+                            }
+                        }
+                    }
+                    
+                }
+            }
+
+            int numColliders = 0;
+
+            GameObject[] all = GameObject.FindObjectsOfType<GameObject>();
+
+            foreach (var item in all)
+            {
+                foreach (var _item in implementations)
+                {
+                    Component c = item.GetComponent(_item);
+                    if (c != null)
+                        numColliders++;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,278 @@
+using System.Collections.Generic;
+using System.Diagnostics;
+using DG.Tweening;
+using MovementEffects;
+using UnityEngine;
+
+/// <summary>
+/// Door that tweens open from a switch, stays open for timeOpen seconds, then tweens shut and
+/// relocks its timed switches.
+/// </summary>
+public class DoorTimedBehaviour : DoorLockedBaseBehaviour
+{
+	public float timeOpen;
+
+	public AudioClip doorTimerSfx;
+
+	private EffectSoundSource timerSfxSrc;
+
+	private bool _isOpening;
+
+	private bool _isClosing;
+
+	private bool _canOpen = true;
+
+	public Ease openEaseType = Ease.OutQuart;
+
+	public Ease closeEaseType = Ease.InQuart;
+
+	public Vector3 lastFramePos;
+
+	public Vector3 deltaMove;
+
+	public bool printDeltaMove;
+
+	[SerializeField]
+	[Header("Fix horizontally, if door is vertical.")]
+	private bool _hackedFixPositionHorizontally;
+
+	[SerializeField]
+	private HackedFixPosition _hackedFixPosition;
+
+	[SerializeField]
+	private float _hackedHalfDoor;
+
+	public GameObject TestTarget;
+
+	private BoxCollider2D k;
+
+	internal override void OnEnable()
+	{
+		base.OnEnable();
+		// A door whose tween direction is mostly vertical pushes the player sideways, so its
+		// half-width is used; otherwise its half-height.
+		_hackedFixPositionHorizontally = Mathf.Abs(tweenOrientation.y) > Mathf.Abs(tweenOrientation.x);
+		_hackedHalfDoor = ((!_hackedFixPositionHorizontally) ? ((Collider2D)_collider).bounds.extents.y : ((Collider2D)_collider).bounds.extents.x);
+	}
+
+	public void _Open(bool noWaitToClose, bool playSound)
+	{
+		// Opening while already opening skips the tween restart but can still restart the looping
+		// timer sound.
+		if (!_canOpen || isLocked)
+		{
+			return;
+		}
+		if (!_isOpening)
+		{
+			// Cancels any pending Close invoke and kills the running tween so a close in progress
+			// is reversed from its current position.
+			CancelInvoke();
+			_transform.DOKill(false);
+			_transform.DOMove(_endPos, tweenDuration, false).SetEase(openEaseType).OnComplete(delegate
+			{
+				FinishedOpening(noWaitToClose);
+			}).SetUpdate(UpdateType.Normal);
+			_isOpening = true;
+			_isClosing = false;
+		}
+		if (playSound)
+		{
+			if (timerSfxSrc != null)
+			{
+				Singleton<SoundManager>.instance.StopSound(timerSfxSrc);
+			}
+			// Stopping the old source first keeps only one looping timer sound per door.
+			timerSfxSrc = Singleton<SoundManager>.instance.PlayAndLoop(doorTimerSfx, 1f);
+		}
+	}
+
+	private void FinishedOpening(bool noWaitToClose)
+	{
+		_isOpen = true;
+		_isOpening = false;
+		CancelInvoke();
+		if (noWaitToClose)
+		{
+			Close();
+		}
+		else
+		{
+			// Invoke looks the method up by name, so renaming Close breaks the delayed close
+			// silently.
+			Invoke("Close", timeOpen);
+		}
+		// Resets the per-step delta so a finished door reports no movement to anything riding it.
+		ZeroDelta();
+	}
+
+	protected override IEnumerator<float> CloseDoorCoroutine()
+	{
+		_isOpen = true;
+		// Waits in 0.2 second steps while the player overlaps the door, so it never closes onto
+		// them this way.
+		while (_isPlayerInBounds)
+		{
+			yield return Timing.WaitForSeconds(0.2f);
+		}
+		CloseTween();
+	}
+
+	protected void CloseTween()
+	{
+		// Guards against starting a second close tween or closing a door that never finished
+		// opening.
+		if (!_isOpen || _isClosing)
+		{
+			return;
+		}
+		_isClosing = true;
+		_transform.DOMove(_initalPos, tweenDuration, false).SetEase(closeEaseType).OnComplete(delegate
+		{
+			FinishedClosing();
+		}).SetUpdate(UpdateType.Normal);
+	}
+
+	private void Close()
+	{
+		CloseTween();
+	}
+
+	private void FinishedClosing()
+	{
+		if (timerSfxSrc != null)
+		{
+			Singleton<SoundManager>.instance.StopSound(timerSfxSrc);
+		}
+		timerSfxSrc = null;
+		_isOpen = false;
+		_canOpen = true;
+		_isClosing = false;
+		_isOpening = false;
+		// Switches are relocked only once the door is fully shut, so a new open cannot start
+		// mid-close.
+		Singleton<InteractionsManager>.instance.LockTimedDoorSwitches(doorId);
+		ZeroDelta();
+	}
+
+	private void OnDisable()
+	{
+		CancelInvoke();
+	}
+
+	public override void ResetDoor()
+	{
+		if (timerSfxSrc != null)
+		{
+			Singleton<SoundManager>.instance.StopSound(timerSfxSrc);
+		}
+		CancelInvoke();
+		_isClosing = false;
+		_isOpening = false;
+		_transform.DOKill(false);
+		// Snaps straight to the closed position; _isOpen is left as it was.
+		_transform.position = _initalPos;
+		ZeroDelta();
+	}
+
+	public void FixedUpdate()
+	{
+		// Delta is only tracked while tweening; FinishedOpening and FinishedClosing zero it at
+		// rest.
+		if (_isOpening || _isClosing)
+		{
+			deltaMove = _transform.position - lastFramePos;
+			lastFramePos = _transform.position;
+		}
+	}
+
+	private void ZeroDelta()
+	{
+		deltaMove = Vector3.zero;
+		lastFramePos = _transform.position;
+	}
+
+	public void OnTriggerEnter2D(Collider2D col)
+	{
+		if (_hackedFixPosition == HackedFixPosition.None)
+		{
+			return;
+		}
+		// Only a closing door pushes the player out, and only when the player is inside its
+		// bounds.
+		if (_isClosing && _isPlayerInBounds && ((Component)col).CompareTag("Player"))
+		{
+			PlayerController playerController = Singleton<GameManager>.instance.PlayerController;
+			Vector3 offset = CalcExpelOffset(playerController.transform, _hackedFixPositionHorizontally ? playerController.HackWorldPlayerHalfWidth : playerController.HackWorldPlayerHalfHeight);
+			playerController.HackFixPosition(offset);
+		}
+	}
+
+	/// <summary>
+	/// Returns the world-space offset that moves the player just clear of the door on one side.
+	/// </summary>
+	private Vector3 CalcExpelOffset(Transform player, float playerHalf)
+	{
+		Vector3 vector = _transform.InverseTransformPoint(player.position);
+		// Door half plus player half plus a 0.01 margin, e.g. 0.5 + 0.3 + 0.01 = 0.81 units from
+		// the door centre in local space.
+		float num = _hackedHalfDoor + playerHalf + 0.01f;
+		if (_hackedFixPositionHorizontally)
+		{
+			// With a forced side, RightOrUp picks the positive side; with no forced side, the
+			// player goes to whichever side they already stand on.
+			bool hackedFixPositionHorizontally = ((_hackedFixPosition != 0) ? ((_hackedFixPosition == HackedFixPosition.RightOrUp) ? true : false) : (vector.x > 0f));
+			vector.x = (hackedFixPositionHorizontally ? num : (0f - num));
+		}
+		else
+		{
+			bool flag = ((_hackedFixPosition != 0) ? ((_hackedFixPosition == HackedFixPosition.RightOrUp) ? true : false) : (vector.y > 0f));
+			vector.y = (flag ? num : (0f - num));
+		}
+		Vector3 vector2 = _transform.TransformPoint(vector);
+		// Subtracting the current position turns the target point into an offset for
+		// HackFixPosition.
+		Vector3 result = vector2 - ((Component)player).transform.position;
+		return result;
+	}
+
+	[Conditional("UNITY_EDITOR")]
+	private void OnDrawGizmos()
+	{
+		// Caches the collider lazily because gizmos can be drawn in the editor before any
+		// OnEnable.
+		k = k ?? GetComponent<BoxCollider2D>();
+		Gizmos.DrawCube(((Component)this).transform.position, ((Collider2D)k).bounds.size);
+		if (_hackedFixPosition == HackedFixPosition.None)
+		{
+			return;
+		}
+		Gizmos.color = Color.red;
+		if (Mathf.Abs(tweenOrientation.y) > Mathf.Abs(tweenOrientation.x))
+		{
+			Gizmos.DrawLine(((Component)this).transform.position - Vector3.up, ((Component)this).transform.position + Vector3.up);
+			if (_hackedFixPosition == HackedFixPosition.LeftOrDown)
+			{
+				Gizmos.color = Color.green;
+				Debug.DrawRay(((Component)this).transform.position, Vector3.left, Color.cyan);
+			}
+			else if (_hackedFixPosition == HackedFixPosition.RightOrUp)
+			{
+				Gizmos.color = Color.green;
+				Debug.DrawRay(((Component)this).transform.position, Vector3.right, Color.cyan);
+			}
+		}
+		else
+		{
+			Gizmos.DrawLine(((Component)this).transform.position - Vector3.right, ((Component)this).transform.position + Vector3.right);
+			if (_hackedFixPosition == HackedFixPosition.LeftOrDown)
+			{
+				Debug.DrawRay(((Component)this).transform.position, Vector3.down, Color.cyan);
+			}
+			else if (_hackedFixPosition == HackedFixPosition.RightOrUp)
+			{
+				Debug.DrawRay(((Component)this).transform.position, Vector3.up, Color.cyan);
+			}
+		}
+	}
+}

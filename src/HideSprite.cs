@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Removes its own SpriteRenderer at load so the object stays but is invisible.
+/// </summary>
+public class HideSprite : MonoBehaviour
+{
+	private void Awake()
+	{
+		SpriteRenderer component;
+		if ((bool)(component = GetComponent<SpriteRenderer>()))
+		{
+			Object.Destroy(component);
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class OptmizeSmoke : MonoBehaviour {
+
+	public void OptimizeSmoke()
+	{
+	}
+
+}

@@ -1,0 +1,8 @@
+using MovementEffects;
+
+/// <summary>
+/// Empty store type.
+/// </summary>
+public class iOSStore
+{
+}

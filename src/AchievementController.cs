@@ -159,7 +159,16 @@ public class AchievementController
     }
     IEnumerator<float> ConsumeQueue()
 	{
-        yield break;
+        consuming = true;
+        while (PlatformAchievement == null)
+        {
+            yield return Timing.WaitForOneFrame;
+        }
+        while (_achievementQueue.Count > 0)
+        {
+            PlatformAchievement.Unlock(_achievementQueue.Dequeue());
+        }
+        consuming = false;
     }
 
     public enum NecroAchievement

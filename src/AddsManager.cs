@@ -47,7 +47,6 @@ public class AddsManager : Singleton<AddsManager> {
 		AppsFlyer.setAppsFlyerKey(APPS_FLYER_DEV_KEY);
 		AppsFlyer.setAppID(APPS_FLYER_ID);
 		AppsFlyer.trackAppLaunch();
-		AppsFlyer.trackAppLaunch();
 		Debug.Log("start....");
 	}
 
@@ -212,7 +211,7 @@ public class AddsManager : Singleton<AddsManager> {
 	public void ShowInterstitial() {
 		canShowInterstetial = false;
 		if ((bool)Singleton<GameManager>.instance)
-			Singleton<GameManager>.instance.PauseGame(pauseSound: false, unpauseOnAdClosed: true);
+			Singleton<GameManager>.instance.PauseGame(openPauseMenu: false, pauseAudio: false);
 		// If no interstitial is ready, the pause made above is undone at once; otherwise the game
 		// would stay paused with no dismiss callback to resume it.
 		if (KATracking.isInterstitialAvaliable(INTERSTITIAL_SLOTID))

@@ -1,3 +1,4 @@
+using Cat.GameManagement;
 using Cat.LogSystem;
 using Cat.PlataformUtils;
 using DG.Tweening;

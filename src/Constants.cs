@@ -1,6 +1,4 @@
-using Cat.Pack;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Store and console identifiers, fixed at compile time.

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using DG.Tweening;
 using MovementEffects;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Door that tweens open from a switch, stays open for timeOpen seconds, then tweens shut and

@@ -85,6 +85,9 @@ public class GameManager : Singleton<GameManager>
 	public bool logoShown;
 
 	[SerializeField]
+	private RatePopup ratePopup;
+
+	[SerializeField]
 	private AudioClip pauseClip;
 
 	[SerializeField]
@@ -368,7 +371,15 @@ public class GameManager : Singleton<GameManager>
 
 	public bool CallRatePopup(bool unpause = true)
 	{
-		return false;
+		_currentGameplayDeathsCount++;
+		if (_currentGameplayDeathsCount < _livesCountToCallRatePopup || _cachedApplicationManager.ratedGame || !PauseGame(false))
+		{
+			return false;
+		}
+		_currentGameplayDeathsCount = 0;
+		ratePopup.unpause = unpause;
+		ratePopup.gameObject.SetActive(true);
+		return true;
 	}
 
 	public void OnPlayerDied()

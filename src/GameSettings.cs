@@ -18,8 +18,7 @@ public static class GameSettings
 	{
 		get
 		{
-			// Always reports unlocked; the stored value is written but never read here.
-			return true;
+			return PlayerPrefs.GetInt("GameUnlocked").Equals(1);
 		}
 		set
 		{
@@ -31,7 +30,7 @@ public static class GameSettings
 	{
 		get
 		{
-			return PlayerPrefs.GetInt("BonusUnlocked").Equals(1);
+			return PlayerPrefs.GetInt("GameBeaten").Equals(1);
 		}
 	}
 

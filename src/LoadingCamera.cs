@@ -17,10 +17,7 @@ public class LoadingCamera : Singleton<LoadingCamera>
         LevelManager.OnLevelLoaded += AfterLevelLoaded;
     }
 
-    /// <summary>
-    /// Stop is not a Unity message, so nothing here unsubscribes these handlers automatically.
-    /// </summary>
-    void Stop()
+    void OnDestroy()
     {
         LevelManager.OnWillChangeLevel -= WillLoadLevel;
         LevelManager.OnLevelLoaded -= AfterLevelLoaded;

@@ -171,7 +171,7 @@ public class MainMenuUiManager : MonoBehaviour, Cat.GameManagement.IPurchaseStor
         if (PlayerPrefs.HasKey("SentLeaderboard") && PlayerPrefs.HasKey("BestTime") &&
              PlayerPrefs.GetInt("SentLeaderboard") == 0)
         {
-            PlatformManager.instance.SaveLeaderboardScore(PlayerPrefs.GetInt("BestTime"));
+            PlatformManager.instance.SaveLeaderboardScore(PlayerPrefs.GetFloat("BestTime"));
         }
     }
     /// <summary>
@@ -726,7 +726,8 @@ public class MainMenuUiManager : MonoBehaviour, Cat.GameManagement.IPurchaseStor
 
     void FullGameAcquired()
     {
-        
+        GameSettings.IsGameUnlocked = true;
+        ClearBuyButtons();
     }
     /// <summary>
     /// Set by CheckIfNewGame and polled by WaitInfo.

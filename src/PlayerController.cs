@@ -9,6 +9,7 @@ using Necro;
 using InControl;
 using MovementEffects;
 using Cat.LogSystem;
+using Cat.GameManagement;
 
 #pragma warning disable 219
 

@@ -69,7 +69,7 @@ public class PoolSystem : MonoBehaviour
     {
         GameObject item = null;
 
-        for (int i = 0; i < list.Count-1; i++)
+        for (int i = 0; i < list.Count; i++)
         {
             next = ++next % list.Count;
             if (list[next].activeSelf)

@@ -1,10 +1,11 @@
+using Cat.PlataformUtils;
 using UnityEngine;
 
 public class UIMobileCheck : MonoBehaviour 
 {
     void Start()
     {
-        // Only activates itself; it cannot enable an object that starts inactive.
-        gameObject.SetActive(true);
+        // Shown only on the phone build.
+        gameObject.SetActive(PlatformUtils.IsMobileBuild);
     }
 }

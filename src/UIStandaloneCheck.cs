@@ -1,10 +1,11 @@
+using Cat.PlataformUtils;
 using UnityEngine;
 
 public class UIStandaloneCheck : MonoBehaviour 
 {
     void Start()
     {
-        // Hides this object as soon as it starts.
-        gameObject.SetActive(false);
+        // Shown only on the desktop build.
+        gameObject.SetActive(!PlatformUtils.IsMobileBuild);
     }
 }

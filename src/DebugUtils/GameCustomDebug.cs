@@ -45,7 +45,6 @@ namespace DebugUtils
 
         public static void PrintAllColliders()
         {
-            // The count is kept locally and never returned or logged.
             int numColliders = 0;
 
             Collider2D[] all = GameObject.FindObjectsOfType<Collider2D>();
@@ -55,6 +54,7 @@ namespace DebugUtils
                 if(item.isActiveAndEnabled)
                     numColliders++;
             }
+            Log.Debug("Active colliders: {0}", numColliders);
         }
 
         /// <summary>
@@ -106,6 +106,7 @@ namespace DebugUtils
                         numColliders++;
                 }
             }
+            Log.Debug("Components with physics implementations: {0}", numColliders);
         }
     }
 }

@@ -8,14 +8,10 @@ namespace DebugUtils
         [Flags]
         public enum EDebugMode
         {
-            /// <summary>
-            /// GoEnable is 0, and Trigger2DExit is 3, which overlaps GoDisable and Trigger2DEnter
-            /// bits, so the combined values and mask tests follow those bits, not distinct flags.
-            /// </summary>
-            GoEnable = 0,
-            GoDisable = 1,
-            Trigger2DEnter = 2,
-            Trigger2DExit = 3,
+            GoEnable = 1,
+            GoDisable = 2,
+            Trigger2DEnter = 4,
+            Trigger2DExit = 8,
 
             EnableDisable = GoEnable | GoDisable,
             TriggerEnterAndExit = Trigger2DEnter | Trigger2DExit
@@ -35,9 +31,7 @@ namespace DebugUtils
 
         void OnTriggerEnter2D(Collider2D col)
         {
-            // Enter is also gated on the Trigger2DExit mask, so any mode sharing its bits lets
-            // enter through.
-            if ((DebugMode & EDebugMode.Trigger2DExit) == 0)
+            if ((DebugMode & EDebugMode.Trigger2DEnter) == 0)
             {
                 return;
             }

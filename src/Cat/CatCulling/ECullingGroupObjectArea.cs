@@ -1,0 +1,8 @@
+namespace Cat.CatCulling
+{
+    public enum ECullingGroupObjectArea
+    {
+        Manual,
+        Box
+    }
+}

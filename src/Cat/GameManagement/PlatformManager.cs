@@ -1,0 +1,69 @@
+using Cat.GameManagement.NecroApp;
+using UnityEngine;
+
+namespace Cat.GameManagement
+{
+	public class PlatformManager : Singleton<PlatformManager>
+	{
+		private const string LeaderboardId = "best_time";
+
+		public readonly PlatformSaveLoad PlatformSaveLoad = new PlatformSaveLoad();
+
+		private bool _bannerLoaded;
+
+		private SocialAchievements _achievements;
+
+		public bool Authenticated {
+			get { return Social.localUser.authenticated; }
+		}
+
+		protected override void SingletonAwake() {
+			DontDestroyOnLoad(gameObject);
+		}
+
+		// Achievements queue until the local user has signed in.
+		private void Update() {
+			if (AchievementController.PlatformAchievement == null && Authenticated) {
+				_achievements = new SocialAchievements();
+				AchievementController.PlatformAchievement = _achievements;
+			}
+		}
+
+		protected override void OnDestroy() {
+			if (_achievements != null && AchievementController.PlatformAchievement == _achievements)
+				AchievementController.PlatformAchievement = null;
+			base.OnDestroy();
+		}
+
+		// The play time in seconds goes to the leaderboard in milliseconds.
+		public void SaveLeaderboardScore(float playTime) {
+			if (!Authenticated) {
+				Debug.Log("Leaderboard score kept until signed in");
+				return;
+			}
+			Social.ReportScore((long)(playTime * 1000f), LeaderboardId, success => {
+				if (success) {
+					PlayerPrefs.SetInt("SentLeaderboard", 1);
+					PlayerPrefs.Save();
+				}
+			});
+		}
+
+		public void MainMenuEnabled() {
+			ApplicationManager app = Singleton<ApplicationManager>.instance;
+			if (AddsManager.IsNull() || (app != null && app.SaveData != null && app.SaveData.hideAdds))
+				return;
+			if (_bannerLoaded) {
+				AddsManager.instance.showBanner();
+			} else {
+				AddsManager.instance.loadBanner();
+				_bannerLoaded = true;
+			}
+		}
+
+		public void MainMenuDisabled() {
+			if (_bannerLoaded && !AddsManager.IsNull())
+				AddsManager.instance.hideBanner();
+		}
+	}
+}

@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using UnityEngine;
+
+namespace Cat.IO
+{
+	// Reads and writes SaveData as a BinaryFormatter file.
+	public static class SaveFile
+	{
+		public static SaveData Read(string path) {
+			if (!File.Exists(path))
+				return null;
+			try {
+				using (FileStream stream = File.OpenRead(path)) {
+					BinaryFormatter formatter = new BinaryFormatter();
+					formatter.Binder = new VersionDeserializationBinder();
+					return (SaveData)formatter.Deserialize(stream);
+				}
+			} catch (Exception e) {
+				Debug.LogError("Could not read the save " + path + ": " + e.Message);
+				return null;
+			}
+		}
+
+		// Written to a temporary file first, so a failed write leaves the old save whole.
+		public static void Write(string path, SaveData data) {
+			if (data == null) {
+				File.Delete(path);
+				return;
+			}
+			string temp = path + ".tmp";
+			using (FileStream stream = File.Create(temp)) {
+				new BinaryFormatter().Serialize(stream, data);
+			}
+			File.Move(temp, path, true);
+		}
+	}
+}

@@ -1,0 +1,26 @@
+namespace Cat.LogSystem
+{
+	public class CatLog<T>
+	{
+		private static readonly string Prefix = "[" + typeof(T).Name + "] ";
+
+		public void Debug(string fmt, params object[] args) {
+			UnityEngine.Debug.Log(Prefix + CatLog.Format(fmt, args));
+		}
+
+		public void Error(string fmt, params object[] args) {
+			UnityEngine.Debug.LogError(Prefix + CatLog.Format(fmt, args));
+		}
+	}
+
+	public static class CatLog
+	{
+		public static void Error(string fmt, params object[] args) {
+			UnityEngine.Debug.LogError(Format(fmt, args));
+		}
+
+		internal static string Format(string fmt, object[] args) {
+			return args == null || args.Length == 0 ? fmt : string.Format(fmt, args);
+		}
+	}
+}

@@ -14,7 +14,7 @@ public static class Runner
 	/// <summary>A fresh engine with the scenes registered, started in the given scene (default: the main menu).</summary>
 	public static void Boot(string scene = null, bool standalone = false, string dataPath = null)
 	{
-		Engine.Reset(dataPath ?? Path.Combine(Path.GetTempPath(), "necro-data"));
+		Engine.Reset(dataPath ?? Path.Combine(Path.GetTempPath(), "necro-" + Guid.NewGuid().ToString("N")));
 		Engine.SetPlatform(standalone ? RuntimePlatform.WindowsPlayer : RuntimePlatform.Android, !standalone);
 		_gamepad = null;
 		Scenes.Register();

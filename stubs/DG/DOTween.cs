@@ -1,4 +1,4 @@
-// Stand-in for DOTween (DG.Tweening): tweens that the engine advances each frame, with eases, loops, callbacks and kill by id or target.
+// Stand-in for DOTween (DG.Tweening): tweens that the engine advances each frame, with eases, loops, callbacks and kill by target.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -14,7 +14,6 @@ namespace DG.Tweening
 
 	public class Tween
 	{
-		public object id;
 		public object target;
 		internal float duration, elapsed;
 		internal int loops = 1;
@@ -87,12 +86,12 @@ namespace DG.Tweening
 			}
 		}
 
-		public static int Kill(object targetOrId, bool complete = false)
+		public static int Kill(object target, bool complete = false)
 		{
 			int n = 0;
 			foreach (Tween t in tweens.ToArray())
 			{
-				if (!t.killed && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId)))
+				if (!t.killed && Equals(t.target, target))
 				{
 					t.Finish(complete);
 					n++;
@@ -101,18 +100,12 @@ namespace DG.Tweening
 			return n;
 		}
 
-		public static int KillAll(bool complete = false)
+		public static void KillAll()
 		{
-			int n = 0;
 			foreach (Tween t in tweens.ToArray())
 			{
-				if (!t.killed)
-				{
-					t.Finish(complete);
-					n++;
-				}
+				if (!t.killed) t.Finish(false);
 			}
-			return n;
 		}
 
 		internal static int Restart(object target)
@@ -190,7 +183,6 @@ namespace DG.Tweening
 		}
 		public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.independent = isIndependentUpdate; return t; }
 		public static T SetUpdate<T>(this T t, UpdateType updateType, bool isIndependentUpdate = false) where T : Tween { t.independent = isIndependentUpdate; return t; }
-		public static T SetId<T>(this T t, object id) where T : Tween { t.id = id; return t; }
 		public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
 	}
 }

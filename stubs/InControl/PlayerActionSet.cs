@@ -32,7 +32,7 @@ namespace InControl
 
 		static void UpdateAll()
 		{
-			foreach (PlayerActionSet set in sets.ToArray())
+			foreach (PlayerActionSet set in sets)
 			{
 				foreach (PlayerAction action in set.actions) action.Update();
 			}
@@ -41,7 +41,7 @@ namespace InControl
 
 	public class PlayerAction
 	{
-		readonly List<Key> keys = new List<Key>();
+		readonly List<KeyCode> keys = new List<KeyCode>();
 		readonly List<InputControlType> controls = new List<InputControlType>();
 		float lastValue;
 
@@ -53,7 +53,8 @@ namespace InControl
 
 		public void AddDefaultBinding(Key key)
 		{
-			if (!keys.Contains(key)) keys.Add(key);
+			KeyCode code = (KeyCode)Enum.Parse(typeof(KeyCode), key.ToString());
+			if (!keys.Contains(code)) keys.Add(code);
 		}
 
 		public void AddDefaultBinding(InputControlType control)
@@ -72,9 +73,9 @@ namespace InControl
 		{
 			lastValue = Value;
 			float v = 0f;
-			foreach (Key key in keys)
+			foreach (KeyCode key in keys)
 			{
-				if (Input.GetKey((KeyCode)Enum.Parse(typeof(KeyCode), key.ToString()))) v = 1f;
+				if (Input.GetKey(key)) v = 1f;
 			}
 			foreach (InputDevice device in InputManager.Devices)
 			{

@@ -22,16 +22,7 @@ namespace KATrackingAD
 		static KATracking()
 		{
 			Engine.AfterUpdate += Update;
-			Engine.Resetting += () =>
-			{
-				loaded.Clear();
-				later.Clear();
-				interstitialADLoadSuccess = interstitialADClick = interstitialADPresent = interstitialADDismiss = null;
-				interstitialADLoadFail = splashPresentFail = bannerLoadFailed = null;
-				splashADClick = splashADDismiss = splashPresentSuccess = null;
-				rewardVideoADPresentComplete = rewardVideoADPresentSkip = rewardVideoADPresentSuccess = null;
-				rewardVideoADPresentFail = bannerPresentScreen = bannerLoadComplete = bannerPresentScreenDismissed = null;
-			};
+			Engine.Resetting += () => { loaded.Clear(); later.Clear(); };
 		}
 
 		static void Log(string message)

@@ -53,22 +53,12 @@ namespace MovementEffects
 			action();
 		}
 
-		public static int KillCoroutines()
-		{
-			return Kill(null);
-		}
-
 		public static int KillCoroutines(string tag)
-		{
-			return tag == null ? 0 : Kill(tag);
-		}
-
-		static int Kill(string tag)
 		{
 			int n = 0;
 			foreach (Routine r in routines.ToArray())
 			{
-				if (tag == null || r.tag == tag)
+				if (r.tag == tag)
 				{
 					r.killed = true;
 					routines.Remove(r);

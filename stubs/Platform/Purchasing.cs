@@ -5,9 +5,9 @@ using System.Collections.Generic;
 namespace UnityEngine.Purchasing
 {
 	public enum ProductType { Consumable, NonConsumable }
-	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+	public enum InitializationFailureReason { PurchasingUnavailable }
 	public enum PurchaseProcessingResult { Complete, Pending }
-	public enum PurchaseFailureReason { ProductUnavailable, PaymentDeclined }
+	public enum PurchaseFailureReason { PaymentDeclined }
 
 	public interface IPurchasingModule { }
 	public interface IExtensionProvider { }
@@ -24,7 +24,6 @@ namespace UnityEngine.Purchasing
 	{
 		ProductCollection products { get; }
 		void InitiatePurchase(Product product);
-		void InitiatePurchase(string productId);
 	}
 
 	public class StandardPurchasingModule : IPurchasingModule
@@ -46,7 +45,7 @@ namespace UnityEngine.Purchasing
 
 		public ConfigurationBuilder AddProduct(string id, ProductType type)
 		{
-			products.Add(new ProductDefinition { id = id, type = type });
+			products.Add(new ProductDefinition { id = id });
 			return this;
 		}
 	}
@@ -54,7 +53,6 @@ namespace UnityEngine.Purchasing
 	public class ProductDefinition
 	{
 		public string id;
-		public ProductType type;
 	}
 
 	public class ProductMetadata
@@ -98,16 +96,11 @@ namespace UnityEngine.Purchasing
 		{
 			public ProductCollection products { get; } = new ProductCollection();
 
-			public void InitiatePurchase(string productId)
-			{
-				InitiatePurchase(products.WithID(productId));
-			}
-
 			// Nobody pays here: the store answers every purchase as declined.
 			public void InitiatePurchase(Product product)
 			{
-				Engine.Log("Purchasing: purchase " + (product == null ? "unknown product" : product.definition.id) + " declined");
-				listener.OnPurchaseFailed(product, product == null ? PurchaseFailureReason.ProductUnavailable : PurchaseFailureReason.PaymentDeclined);
+				Engine.Log("Purchasing: purchase " + product.definition.id + " declined");
+				listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
 			}
 		}
 

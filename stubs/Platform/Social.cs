@@ -1,4 +1,4 @@
-// Stand-in for Unity's Social API (game-service sign-in): a local user that signs in; score and achievement reports are kept and printed.
+// Stand-in for Unity's Social API (game-service sign-in): a local user that signs in; score and achievement reports are printed, achievements kept.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
@@ -29,21 +29,19 @@ namespace UnityEngine
 		}
 
 		static LocalUser user = new LocalUser();
-		// Host-readable: the reports made while signed in (board or achievement id, value).
-		public static readonly List<KeyValuePair<string, long>> ReportedScores = new List<KeyValuePair<string, long>>();
+		// Host-readable: the achievement reports made while signed in (achievement id, progress).
 		public static readonly List<KeyValuePair<string, double>> ReportedProgress = new List<KeyValuePair<string, double>>();
 
 		static Social()
 		{
-			Engine.Resetting += () => { user = new LocalUser(); ReportedScores.Clear(); ReportedProgress.Clear(); };
+			Engine.Resetting += () => { user = new LocalUser(); ReportedProgress.Clear(); };
 		}
 
 		public static ILocalUser localUser { get { return user; } }
 
-		// Kept and answered true when signed in; answered false otherwise.
+		// Answered true when signed in; false otherwise.
 		public static void ReportScore(long score, string board, Action<bool> callback)
 		{
-			if (user.authenticated) ReportedScores.Add(new KeyValuePair<string, long>(board, score));
 			Engine.Log("Social: score " + score + " to " + board + (user.authenticated ? "" : " refused: not signed in"));
 			if (callback != null) callback(user.authenticated);
 		}

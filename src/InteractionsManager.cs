@@ -286,33 +286,39 @@ public class InteractionsManager : Singleton<InteractionsManager>
 			LockTimedDoorSwitches(doorId);
 			return;
 		}
-		doorSeqSwitch.UnlockDoor(unlocked + 1 == total);
-		if (unlocked + 1 == total)
+		bool last = unlocked + 1 == total;
+		doorSeqSwitch.UnlockDoor(last);
+		if (last)
 		{
 			OpenDoors(doorId);
 		}
 	}
 
-	private void OpenDoors(int doorId)
+	private static IEnumerable<DoorLockedBaseBehaviour> Doors(int doorId)
 	{
 		foreach (DoorLockedBaseBehaviour door in FindObjectsOfType<DoorLockedBaseBehaviour>())
 		{
 			if (door.doorId == doorId)
 			{
-				door.OpenDoor(false);
+				yield return door;
 			}
+		}
+	}
+
+	private void OpenDoors(int doorId)
+	{
+		foreach (DoorLockedBaseBehaviour door in Doors(doorId))
+		{
+			door.OpenDoor(false);
 		}
 		Record("door" + doorId, delegate { CloseDoors(doorId); });
 	}
 
 	private void CloseDoors(int doorId)
 	{
-		foreach (DoorLockedBaseBehaviour door in FindObjectsOfType<DoorLockedBaseBehaviour>())
+		foreach (DoorLockedBaseBehaviour door in Doors(doorId))
 		{
-			if (door.doorId == doorId)
-			{
-				door.ResetDoor();
-			}
+			door.ResetDoor();
 		}
 		LockTimedDoorSwitches(doorId);
 	}
@@ -327,10 +333,10 @@ public class InteractionsManager : Singleton<InteractionsManager>
 			return;
 		}
 		doorTimedSwitch.UnlockDoor();
-		foreach (DoorLockedBaseBehaviour door in FindObjectsOfType<DoorLockedBaseBehaviour>())
+		foreach (DoorLockedBaseBehaviour door in Doors(doorId))
 		{
 			DoorTimedBehaviour timedDoor = door as DoorTimedBehaviour;
-			if (timedDoor != null && timedDoor.doorId == doorId)
+			if (timedDoor != null)
 			{
 				timedDoor.isLocked = false;
 				timedDoor._Open(false, true);
@@ -351,12 +357,9 @@ public class InteractionsManager : Singleton<InteractionsManager>
 				doorSwitch.Lock();
 			}
 		}
-		foreach (DoorLockedBaseBehaviour door in FindObjectsOfType<DoorLockedBaseBehaviour>())
+		foreach (DoorLockedBaseBehaviour door in Doors(doorId))
 		{
-			if (door.doorId == doorId)
-			{
-				door.isLocked = true;
-			}
+			door.isLocked = true;
 		}
 	}
 

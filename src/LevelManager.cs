@@ -27,7 +27,6 @@ public class LevelManager : Singleton<LevelManager>
 
 	protected override void SingletonAwake()
 	{
-		base.SingletonAwake();
 		DontDestroyOnLoad(gameObject);
 		InLevelTransition = false;
 	}

@@ -7,13 +7,14 @@ namespace Cat.GameManagement
 {
 	public class PlatformSaveLoad
 	{
+		private bool _busy;
+
 		private static string SavePath {
 			get { return Path.Combine(Application.persistentDataPath, "necro.sav"); }
 		}
 
-		// A save is written before Save returns, so none is ever in progress.
 		public bool IsBusy() {
-			return false;
+			return _busy;
 		}
 
 		// Hands over null when there is no save yet.
@@ -25,11 +26,14 @@ namespace Cat.GameManagement
 
 		// A null save erases the file.
 		public void Save(SaveData data, Action onSaved) {
+			_busy = true;
 			try {
 				SaveFile.Write(SavePath, data);
 			} catch (Exception e) {
 				Debug.LogError("Could not write the save: " + e.Message);
 				return;
+			} finally {
+				_busy = false;
 			}
 			if (onSaved != null)
 				onSaved();

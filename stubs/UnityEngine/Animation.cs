@@ -56,9 +56,7 @@ namespace UnityEngine
 		object Get(string name) => Values.TryGetValue(name, out object v) ? v : null;
 
 		public void SetBool(string name, bool value) => Set(name, value);
-		public bool GetBool(string name) => Get(name) is bool b && b;
 		public void SetFloat(string name, float value) => Set(name, value);
-		public float GetFloat(string name) => Get(name) is float f ? f : 0;
 		public void SetTrigger(string name) => Set(name, true);
 		public void Play(string stateName) => state = stateName;
 		public void Rebind() { values = null; state = null; }

@@ -7,13 +7,12 @@ namespace UnityEngine
 	public sealed class AudioClip : Object
 	{
 		public int samples { get; private set; }
-		public int channels { get; private set; }
 		public int frequency { get; private set; }
 		public float length => frequency > 0 ? (float)samples / frequency : 0;
 
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
-			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+			return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
 		}
 	}
 
@@ -42,7 +41,7 @@ namespace UnityEngine
 		public void Pause() { if (isPlayingNow) paused = true; }
 		public void UnPause() => paused = false;
 
-		internal override void OnDisabled() { if (isPlayingNow) { Stop(); } }
+		internal override void OnDisabled() => Stop();
 
 		// Playback time runs on real time; a clip that does not loop stops at its end.
 		internal static void Advance()

@@ -79,12 +79,12 @@ namespace UnityEngine
 					if (b.live && !b.started && !b.destroyed) b.CallStart();
 				float dt = Time.deltaTime;
 				fixedClock += dt;
-				while (fixedClock >= Time.fixedDeltaTime - 1e-6 && Time.fixedDeltaTime > 0)
+				while (fixedClock >= Time.FrameStep - 1e-6)
 				{
-					fixedClock -= Time.fixedDeltaTime;
-					Time.deltaTime = Time.fixedDeltaTime;
+					fixedClock -= Time.FrameStep;
+					Time.deltaTime = Time.FrameStep;
 					SendAll("FixedUpdate", null);
-					Physics2D.Simulate(Time.fixedDeltaTime);
+					Physics2D.Simulate(Time.FrameStep);
 					Time.deltaTime = dt;
 				}
 				BeforeUpdate?.Invoke();

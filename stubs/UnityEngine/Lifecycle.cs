@@ -17,13 +17,6 @@ namespace UnityEngine
 		// Bumped whenever objects or components come, go or switch, so lookups can keep their lists.
 		internal static int version;
 
-		// A new component wakes at once, or (inside a scene build) after the builder returns.
-		internal static void Awaken(Component c)
-		{
-			if (building) Defer(c);
-			else c.Activate();
-		}
-
 		internal static void Defer(Component c)
 		{
 			if (!c.queued) pendingAwake.Add(c);
@@ -39,7 +32,7 @@ namespace UnityEngine
 			if (outer) return;
 			List<Component> list = new List<Component>(pendingAwake);
 			pendingAwake.Clear();
-			list.Sort((a, b) => a.go.serial != b.go.serial ? a.go.serial.CompareTo(b.go.serial) : a.go.components.IndexOf(a).CompareTo(b.go.components.IndexOf(b)));
+			list.Sort((a, b) => a.go.id != b.go.id ? a.go.id.CompareTo(b.go.id) : a.go.components.IndexOf(a).CompareTo(b.go.components.IndexOf(b)));
 			foreach (Component c in list) c.queued = false;
 			foreach (Component c in list) c.Activate();
 		}
@@ -111,13 +104,13 @@ namespace UnityEngine
 		}
 
 		// Live objects and components of a type, in the order made; inactive ones only when asked.
-		internal static IEnumerable<Object> AllObjects(bool includeInactive, Type type)
+		internal static IEnumerable<T> AllObjects<T>(bool includeInactive) where T : Object
 		{
 			foreach (GameObject g in objects.ToArray())
 			{
 				if (g.destroyed || !includeInactive && !g.activeInHierarchy) continue;
-				if (type.IsInstanceOfType(g)) yield return g;
-				foreach (Component c in g.components.ToArray()) if (!c.destroyed && type.IsInstanceOfType(c)) yield return c;
+				if (g is T o) yield return o;
+				foreach (Component c in g.components.ToArray()) if (!c.destroyed && c is T t) yield return t;
 			}
 		}
 
@@ -134,7 +127,7 @@ namespace UnityEngine
 			copy.name = src.name + "(Clone)";
 			copy.transform.localPosition = src.transform.position;
 			foreach (GameObject g in copy.transform.Tree())
-				foreach (Component c in g.components.ToArray()) Awaken(c);
+				foreach (Component c in g.components.ToArray()) c.Activate();
 			return map[original];
 		}
 

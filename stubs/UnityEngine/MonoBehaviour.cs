@@ -93,8 +93,6 @@ namespace UnityEngine
 		{
 			Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
 		}
-
-		public bool IsInvoking(string methodName) => Engine.invokes.Exists(i => i.owner == this && i.method == methodName);
 	}
 
 	public class YieldInstruction { }
@@ -120,8 +118,7 @@ namespace UnityEngine
 		internal bool Ready(bool endPhase)
 		{
 			if (done) return false;
-			if (waitOn is Coroutine child) return !child.done ? false : !endPhase;
-			if (waitOn is AsyncOperation op) return op.isDone && !endPhase;
+			if (waitOn is Coroutine child) return child.done && !endPhase;
 			return endOfFrame == endPhase && Time.frameCount >= frame && Time.time >= wakeTime;
 		}
 
@@ -149,7 +146,7 @@ namespace UnityEngine
 			}
 			else if (y is WaitForSeconds w) wakeTime = Time.time + w.seconds;
 			else if (y is IEnumerator nested) waitOn = owner.StartCoroutine(nested);
-			else if (y is Coroutine || y is AsyncOperation) waitOn = y;
+			else if (y is Coroutine) waitOn = y;
 		}
 	}
 }

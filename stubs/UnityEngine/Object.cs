@@ -35,8 +35,6 @@ namespace UnityEngine
 			if (Alive(obj)) Engine.pendingDestroy.Add((obj, Time.time + t));
 		}
 
-		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -47,24 +45,17 @@ namespace UnityEngine
 
 		public static T FindObjectOfType<T>() where T : Object
 		{
-			foreach (Object o in Engine.AllObjects(false, typeof(T))) return (T)o;
+			foreach (T o in Engine.AllObjects<T>(false)) return o;
 			return null;
 		}
 
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			List<T> list = new List<T>();
-			foreach (Object o in Engine.AllObjects(false, typeof(T))) list.Add((T)o);
-			return list.ToArray();
-		}
+		public static T[] FindObjectsOfType<T>() where T : Object => new List<T>(Engine.AllObjects<T>(false)).ToArray();
 
 		public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original);
 	}
 
 	public sealed class GameObject : Object
 	{
-		static int nextSerial;
-		internal readonly int serial = ++nextSerial;
 		internal Transform _transform;
 		internal readonly List<Component> components = new List<Component>();
 		internal bool _activeSelf = true;
@@ -80,7 +71,7 @@ namespace UnityEngine
 			_transform.go = this;
 			this.components.Add(_transform);
 			Engine.objects.Add(this);
-			Engine.Awaken(_transform);
+			_transform.Activate();
 			foreach (Type t in components)
 				if (t != typeof(Transform) && t != typeof(RectTransform)) AddComponent(t);
 		}
@@ -101,10 +92,9 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type need in new[] { r.m_Type0, r.m_Type1 })
-					if (need != null && GetComponent(need) == null) AddComponent(need);
+				if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 			Component c = AddRaw(type);
-			Engine.Awaken(c);
+			c.Activate();
 			return c;
 		}
 
@@ -215,9 +205,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1;
+		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
 	}
 
 	public sealed class SerializeField : Attribute { }
@@ -227,17 +216,11 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public sealed class HeaderAttribute : Attribute
 	{
-		public readonly string header;
-		public HeaderAttribute(string header) { this.header = header; }
+		public HeaderAttribute(string header) { }
 	}
 
 	public static class Resources
 	{
-		public static T[] FindObjectsOfTypeAll<T>() where T : Object
-		{
-			List<T> list = new List<T>();
-			foreach (Object o in Engine.AllObjects(true, typeof(T))) list.Add((T)o);
-			return list.ToArray();
-		}
+		public static T[] FindObjectsOfTypeAll<T>() where T : Object => new List<T>(Engine.AllObjects<T>(true)).ToArray();
 	}
 }

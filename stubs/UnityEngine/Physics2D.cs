@@ -36,7 +36,7 @@ namespace UnityEngine
 		public Vector2 velocity;
 		public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
 		{
-			velocity += mode == ForceMode2D.Impulse ? force : force * Time.fixedDeltaTime;
+			velocity += mode == ForceMode2D.Impulse ? force : force * Time.FrameStep;
 		}
 	}
 
@@ -52,15 +52,12 @@ namespace UnityEngine
 	public static class Physics2D
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
-		public static bool queriesHitTriggers = true;
-		public static bool queriesStartInColliders = true;
 		static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 		static List<Collider2D> colliders = new List<Collider2D>();
 		static int collidersVersion = -1;
 
 		internal static void Reset()
 		{
-			queriesHitTriggers = queriesStartInColliders = true;
 			touching.Clear();
 			collidersVersion = -1;
 		}
@@ -70,8 +67,8 @@ namespace UnityEngine
 		{
 			if (collidersVersion == Engine.version) return colliders;
 			colliders = new List<Collider2D>();
-			foreach (Object o in Engine.AllObjects(false, typeof(Collider2D)))
-				if (((Collider2D)o).enabled) colliders.Add((Collider2D)o);
+			foreach (Collider2D c in Engine.AllObjects<Collider2D>(false))
+				if (c.enabled) colliders.Add(c);
 			collidersVersion = Engine.version;
 			return colliders;
 		}
@@ -90,7 +87,7 @@ namespace UnityEngine
 			Vector2 d = direction.normalized;
 			foreach (Collider2D c in Colliders())
 			{
-				if ((layerMask & (1 << c.gameObject.layer)) == 0 || c.isTrigger && !queriesHitTriggers) continue;
+				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
 				Bounds b = c.bounds;
 				float tMin = 0, tMax = distance;
 				Vector2 normal = -d;
@@ -108,9 +105,7 @@ namespace UnityEngine
 					miss = tMin > tMax;
 				}
 				if (miss) continue;
-				bool inside = b.Contains(new Vector3(origin.x, origin.y, b.center.z));
-				if (inside && !queriesStartInColliders) continue;
-				float dist = inside ? 0 : tMin;
+				float dist = b.Contains(new Vector3(origin.x, origin.y, b.center.z)) ? 0 : tMin;
 				hits.Add(new RaycastHit2D { collider = c, point = origin + d * dist, normal = normal, distance = dist });
 			}
 			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
@@ -120,11 +115,8 @@ namespace UnityEngine
 		// One physics step: bodies move by their velocity, then trigger overlaps send Enter/Stay/Exit to both objects.
 		internal static void Simulate(float dt)
 		{
-			foreach (Object o in Engine.AllObjects(false, typeof(Rigidbody2D)))
-			{
-				Rigidbody2D rb = (Rigidbody2D)o;
+			foreach (Rigidbody2D rb in Engine.AllObjects<Rigidbody2D>(false))
 				if (rb.velocity != Vector2.zero) rb.transform.position += (Vector3)(rb.velocity * dt);
-			}
 			List<Collider2D> all = Colliders();
 			Bounds[] box = new Bounds[all.Count];
 			for (int i = 0; i < all.Count; i++) box[i] = all[i].bounds;

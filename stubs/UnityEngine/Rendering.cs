@@ -23,7 +23,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (Camera c in Object.FindObjectsOfType<Camera>()) if (c.live && c.CompareTag("MainCamera")) return c;
+				foreach (Camera c in Engine.AllObjects<Camera>(false)) if (c.live && c.CompareTag("MainCamera")) return c;
 				return null;
 			}
 		}
@@ -75,19 +75,17 @@ namespace UnityEngine
 		public void SetFloat(string property, float value) => values[property] = value;
 		public float GetFloat(string property) => values.TryGetValue(property, out object v) && v is float f ? f : 0;
 		public void SetColor(string property, Color value) => values[property] = value;
-		public Color GetColor(string property) => values.TryGetValue(property, out object v) && v is Color c ? c : Color.white;
 	}
 
 	public sealed class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
 		public float pixelsPerUnit { get; private set; }
 		public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100)
 		{
-			return new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+			return new Sprite { rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
 		}
 	}
 
@@ -160,9 +158,8 @@ namespace UnityEngine
 		{
 			Camera cam = Camera.main;
 			Rect view = cam != null ? cam.View : default(Rect);
-			foreach (Object o in Engine.AllObjects(true, typeof(Renderer)))
+			foreach (Renderer r in Engine.AllObjects<Renderer>(true))
 			{
-				Renderer r = (Renderer)o;
 				bool active = r.gameObject.activeInHierarchy;
 				bool now = active && r.enabled && cam != null && Overlaps(r.bounds, view);
 				if (now == r.isVisible) continue;

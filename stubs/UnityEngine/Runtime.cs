@@ -13,28 +13,21 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
 		public static float timeSinceLevelLoad => time - levelLoadTime;
-		internal static float fixedDeltaTime = FrameStep;
 		public static int frameCount { get; internal set; }
-		static float scale = 1;
-		public static float timeScale
-		{
-			get => scale;
-			set { if (value < 0 || value > 100) Debug.LogError("Time.timeScale is out of range (0..100)."); else scale = value; }
-		}
+		public static float timeScale { get; set; } = 1;
 		internal static float levelLoadTime;
 
 		internal static void Reset()
 		{
 			time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = levelLoadTime = 0;
 			frameCount = 0;
-			scale = 1;
-			fixedDeltaTime = FrameStep;
+			timeScale = 1;
 		}
 
 		internal static void Advance()
 		{
 			frameCount++;
-			deltaTime = FrameStep * scale;
+			deltaTime = FrameStep * timeScale;
 			unscaledDeltaTime = FrameStep;
 			time += deltaTime;
 			unscaledTime += FrameStep;
@@ -68,7 +61,6 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) => now.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => now.Contains(key) && !before.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => !now.Contains(key) && before.Contains(key);
 	}
 
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
@@ -127,9 +119,7 @@ namespace UnityEngine
 		public static void Log(object message, Object context) => Engine.Log(Text(message));
 		public static void LogFormat(string format, params object[] args) => Engine.Log(string.Format(format, args));
 		public static void LogWarning(object message) => Engine.Log("Warning: " + Text(message));
-		public static void LogWarning(object message, Object context) => Engine.Log("Warning: " + Text(message));
 		public static void LogError(object message) => Engine.Log("Error: " + Text(message));
-		public static void LogError(object message, Object context) => Engine.Log("Error: " + Text(message));
 		public static void LogException(Exception exception) => Engine.LogException(exception);
 		public static void Break() => Engine.Log("Debug.Break");
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }

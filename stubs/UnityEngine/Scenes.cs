@@ -1,15 +1,10 @@
 // Stand-in for Unity's SceneManager: scenes are builders the host registers; loads run at the end of the frame.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Events;
 
 namespace UnityEngine
 {
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool isDone { get; internal set; }
-		internal void Complete() { isDone = true; }
-	}
+	public class AsyncOperation : YieldInstruction { }
 }
 
 namespace UnityEngine.SceneManagement
@@ -24,41 +19,31 @@ namespace UnityEngine.SceneManagement
 	public static class SceneManager
 	{
 		static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
-		static readonly List<(string name, LoadSceneMode mode, AsyncOperation op)> pending = new List<(string, LoadSceneMode, AsyncOperation)>();
+		static readonly List<(string name, LoadSceneMode mode)> pending = new List<(string, LoadSceneMode)>();
 		static string active = "";
-
-		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
 		internal static void Register(string name, Action build) => builders[name] = build;
 
 		internal static void Reset()
 		{
 			pending.Clear();
-			sceneLoaded = null;
 			active = "";
 		}
 
 		public static Scene GetActiveScene() => new Scene { name = active };
 
+		// A load waits for the end of the frame; with no frame running it happens at once.
 		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
 		{
 			if (!builders.ContainsKey(sceneName)) { Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings."); return; }
-			Queue(sceneName, mode, new AsyncOperation());
+			pending.Add((sceneName, mode));
+			if (!Engine.inFrame) RunPending();
 		}
 
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
 		{
-			if (!builders.ContainsKey(sceneName)) { Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings."); return null; }
-			AsyncOperation op = new AsyncOperation();
-			Queue(sceneName, mode, op);
-			return op;
-		}
-
-		// A load waits for the end of the frame; with no frame running it happens at once.
-		static void Queue(string sceneName, LoadSceneMode mode, AsyncOperation op)
-		{
-			pending.Add((sceneName, mode, op));
-			if (!Engine.inFrame) RunPending();
+			LoadScene(sceneName, mode);
+			return new AsyncOperation();
 		}
 
 		internal static void RunPending()
@@ -66,12 +51,12 @@ namespace UnityEngine.SceneManagement
 			foreach (var p in pending.ToArray())
 			{
 				pending.Remove(p);
-				Load(p.name, p.mode, p.op);
+				Load(p.name, p.mode);
 			}
 		}
 
 		// Single mode first destroys every root object not kept by DontDestroyOnLoad.
-		static void Load(string sceneName, LoadSceneMode mode, AsyncOperation op)
+		static void Load(string sceneName, LoadSceneMode mode)
 		{
 			if (mode == LoadSceneMode.Single)
 			{
@@ -81,8 +66,6 @@ namespace UnityEngine.SceneManagement
 				Time.levelLoadTime = Time.time;
 			}
 			Engine.Build(builders[sceneName]);
-			op.Complete();
-			sceneLoaded?.Invoke(new Scene { name = sceneName }, mode);
 		}
 	}
 }

@@ -23,15 +23,7 @@ namespace UnityEngine.UI
 	public class Selectable : UIBehaviour
 	{
 		public bool interactable = true;
-		public Graphic targetGraphic;
-		public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
-
-		// As Unity UI does on Awake: without a target graphic, the graphic on the same object.
-		internal override void OnAwake()
-		{
-			if (targetGraphic == null) targetGraphic = GetComponent<Graphic>();
-			base.OnAwake();
-		}
+		public Image image => GetComponent<Image>();
 
 		public bool IsInteractable() => interactable && live;
 	}
@@ -98,11 +90,9 @@ namespace UnityEngine.EventSystems
 		{
 			get
 			{
-				foreach (EventSystem e in Object.FindObjectsOfType<EventSystem>()) if (e.isActiveAndEnabled) return e;
+				foreach (EventSystem e in Engine.AllObjects<EventSystem>(false)) if (e.isActiveAndEnabled) return e;
 				return null;
 			}
 		}
 	}
-
-	public abstract class BaseInputModule : UIBehaviour { }
 }

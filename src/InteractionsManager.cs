@@ -108,6 +108,7 @@ public class InteractionsManager : Singleton<InteractionsManager>
 			AutoSaveTriggerScript autoSave = obj.GetComponent<AutoSaveTriggerScript>();
 			CollectibleScript collectible = obj.GetComponent<CollectibleScript>();
 			TorchBehaviour torch = obj.GetComponent<TorchBehaviour>();
+			NoteBehaviour note = obj.GetComponent<NoteBehaviour>();
 			PupBaseBehaviour pup = obj.GetComponent<PupBaseBehaviour>();
 			if (autoSave != null)
 			{
@@ -120,6 +121,10 @@ public class InteractionsManager : Singleton<InteractionsManager>
 			if (torch != null)
 			{
 				torch.SetLit();
+			}
+			if (note != null)
+			{
+				note.read = true;
 			}
 			if (pup != null)
 			{

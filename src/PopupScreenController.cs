@@ -1,7 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// The in-game lives counter and the popups for no lives left and for the full game offer.
+/// <summary>
+/// The in-game lives counter and the popups for no lives left and for the full game offer.
+/// </summary>
 public class PopupScreenController : MonoBehaviour
 {
 	[SerializeField]
@@ -39,8 +41,9 @@ public class PopupScreenController : MonoBehaviour
 		Singleton<GameManager>.instance.UnpauseGame(true);
 	}
 
-	// Shown with the game paused; hiding it resumes play.
+	// Shown with the game paused, which the pause menu can't undo; hiding it resumes play.
 	public void ShowNoLifePopup(bool show) {
+		Singleton<GameManager>.instance.CanPause = !show;
 		noLifePopup.SetActive(show);
 		livesClock.SetClockVisible(show);
 		if (!show)

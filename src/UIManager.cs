@@ -4,7 +4,9 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The in-game screen: curtains, pause menu, power-up hints, jetpack bar, end slides and logos.
+/// <summary>
+/// The in-game screen: curtains, pause menu, power-up hints, jetpack bar, end slides and logos.
+/// </summary>
 public class UIManager : MonoBehaviour
 {
 	public Canvas canvas;
@@ -95,9 +97,7 @@ public class UIManager : MonoBehaviour
 	}
 
 	private IEnumerator HidePupHint(GameObject hint) {
-		float end = Time.unscaledTime + pupHintSeconds;
-		while (Time.unscaledTime < end)
-			yield return null;
+		yield return WaitUnscaled(pupHintSeconds);
 		hint.SetActive(false);
 		IsShowingPUPHint = false;
 		GameManager gameManager = Singleton<GameManager>.instance;
@@ -132,8 +132,20 @@ public class UIManager : MonoBehaviour
 		blackCourtain.DOColor(Color.black, 1f).OnComplete(() => warp());
 	}
 
+	// Play stops while it shows, and the pause menu can't undo that.
 	public void ShowDemoScreen() {
+		GameManager gameManager = Singleton<GameManager>.instance;
+		gameManager.PauseGame(false);
+		gameManager.CanPause = false;
 		demoScreen.SetActive(true);
+	}
+
+	// Closing takes the player back to the last respawner, as the pause menu's Retry does.
+	public void CloseDemoScreen() {
+		demoScreen.SetActive(false);
+		Singleton<GameManager>.instance.CanPause = true;
+		ResumeGame();
+		Singleton<GameManager>.instance.Retry();
 	}
 
 	public void ShowNecroLogo() {
@@ -150,10 +162,14 @@ public class UIManager : MonoBehaviour
 
 	private IEnumerator ShowFor(GameObject item, float seconds) {
 		item.SetActive(true);
+		yield return WaitUnscaled(seconds);
+		item.SetActive(false);
+	}
+
+	private IEnumerator WaitUnscaled(float seconds) {
 		float end = Time.unscaledTime + seconds;
 		while (Time.unscaledTime < end)
 			yield return null;
-		item.SetActive(false);
 	}
 
 	// Each slide shows for slideSeconds; the last stays when keepLast (the game is over).
@@ -161,9 +177,7 @@ public class UIManager : MonoBehaviour
 		isShowingSlides = true;
 		for (int i = 0; i < slides.Length; i++) {
 			slides[i].SetActive(true);
-			float end = Time.unscaledTime + slideSeconds;
-			while (Time.unscaledTime < end)
-				yield return null;
+			yield return WaitUnscaled(slideSeconds);
 			if (!keepLast || i < slides.Length - 1)
 				slides[i].SetActive(false);
 		}

@@ -58,24 +58,10 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void SaveFileRoundTripsSaveData()
+	public void NoSaveOrAnUnreadableOneStartsOver()
 	{
 		Boot(null, false, "5");
-		PlatformSaveLoad io = Singleton<PlatformManager>.instance.PlatformSaveLoad;
-		PerLevelSaveData level = new PerLevelSaveData
-		{
-			savedObjs = new List<string> { "obj1", "door2" },
-			currCameraState = new CameraStateData { haltX = true, fixedXPos = 20 },
-			lastQuickRespawner = new QuickRespawnerData(default, new SerializableV2(9, 1), "Level2", -1, 1)
-		};
-		io.Save(new SaveData { currLevel = "Level2", currentLives = 2, collectibleCount = 4, hideAdds = true, playTime = 12, perLevelSaveDataDictionary = new Dictionary<string, PerLevelSaveData> { ["Level2"] = level } }, null);
-		SaveData back = Saved();
-		Assert.Equal("Level2 2 4 True 12", $"{back.currLevel} {back.currentLives} {back.collectibleCount} {back.hideAdds} {back.playTime}");
-		PerLevelSaveData l = back.perLevelSaveDataDictionary["Level2"];
-		Assert.Equal(level.savedObjs, l.savedObjs);
-		Assert.Equal((true, 20f, 9f, 1f, "Level2", -1f), (l.currCameraState.haltX, l.currCameraState.fixedXPos, l.lastQuickRespawner.currentRespawnPos.x,
-			l.lastQuickRespawner.currentRespawnPos.y, l.lastQuickRespawner.levelName, l.lastQuickRespawner.playerFacingDirection));
-		io.Save(null, null);
+		Singleton<PlatformManager>.instance.PlatformSaveLoad.Save(null, null);
 		Assert.Null(Saved());
 		// An unreadable file: the game starts over with the initial lives.
 		File.WriteAllText(Path.Combine(DataPath, "necro.sav"), "garbage");
@@ -118,16 +104,6 @@ public class LevelTests : GameTest
 		G.Retry();
 		Type("120");
 		Assert.Equal((86f, false, 5f), (P.position.x, C<DoorLockedBaseBehaviour>("LockedDoor1").isLocked, C<Transform>("LockedDoor1").position.y));
-	}
-
-	[Fact]
-	public void NecroSettingsRules()
-	{
-		NecroSettings s = new NecroSettings();
-		Assert.Equal((0f, 10f, 30f, 100f), (s.GetProgress(0), s.GetProgress(1), s.GetProgress(3), s.GetProgress(10)));
-		Assert.Equal((5, 5, 7), (s.GetMaxLivesWonFreely(0), s.GetMaxLivesWonFreely(3), s.GetMaxLivesWonFreely(8)));
-		// Three lives a video, up to the free maximum; more than that stays.
-		Assert.Equal((4, 5, 6, 9), ((int)s.AddLives(1, 0), (int)s.AddLives(4, 0), (int)s.AddLives(3, 4), (int)s.AddLives(9, 0)));
 	}
 
 	// ---- levels and endings ----

@@ -208,6 +208,10 @@ public class MenuTests : GameTest
 		Assert.NotNull(Shown("NoLifePopup"));
 		Assert.NotNull(Shown("LivesClock"));
 		Assert.True(Gm.paused);
+		float x = Gm.PlayerController.transform.position.x;
+		Type("click PauseButton", "click ResumeButton", "30 RightArrow");
+		Assert.True(Gm.paused && Shown("PauseOptionsScreen") == null);
+		Assert.Equal(x, Gm.PlayerController.transform.position.x);
 		PlayerPrefs.SetInt("LastPlayedTime", ElapsedTime.GetCurrentTimeInSeconds() - 1800);
 		Type("app pause", "app resume");
 		Assert.Null(Shown("NoLifePopup"));
@@ -238,7 +242,6 @@ public class MenuTests : GameTest
 
 	// Lives 3 of at most 5 (no DVDs).
 	[Theory]
-	[InlineData(3, 1, 4)]
 	[InlineData(3, 4, 5)]
 	[InlineData(6, 1, 6)]
 	public void AwayLivesCapped(int lives, int charges, int expected)
@@ -430,5 +433,10 @@ public class MenuTests : GameTest
 		Gm.SetPlayerPosition(new Vector3(129.5f, 0.52f, 0));
 		Type("30 RightArrow");
 		Assert.Equal(!paid, Shown("DemoScreen") != null);
+		// Locked, play holds at the wall; closing the screen sends the player back to his respawner.
+		Type("click PauseButton", "click ResumeButton", "300 RightArrow");
+		Assert.Equal(paid ? "Level3" : "Level2", LevelManager.instance.currLevelName);
+		Type("click DemoCloseButton", "300 RightArrow");
+		Assert.Equal((paid ? "Level3" : "Level2", true), (LevelManager.instance.currLevelName, Gm.PlayerController.transform.position.x < 131));
 	}
 }

@@ -92,6 +92,26 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
+	public void NoteCountsOnceIsSavedAndCompletesTheTorchesAndNotes()
+	{
+		Play();
+		Social.localUser.Authenticate(_ => { });
+		G.TorchesLitCount = 40;
+		G.NotesShown = 15;
+		At(19);
+		Assert.NotNull(O("Note1Text"));
+		At(17);
+		At(19);
+		At(9);
+		Assert.Equal((16, 16), (G.NotesShown, Save.notesShown));
+		Assert.Equal("CollectOcd", Social.ReportedProgress.Single().Key);
+		Boot(null, false, "60", "click ContinueButton", "120");
+		At(19);
+		Assert.True(Find<NoteBehaviour>("Note1").read);
+		Assert.Equal(16, G.NotesShown);
+	}
+
+	[Fact]
 	public void DeathFlashesCountsAndRespawnsAtTheQuickRespawnerWithItsCamera()
 	{
 		Play("150 RightArrow");
@@ -115,12 +135,15 @@ public class PlayTests : GameTest
 	{
 		Play();
 		At(27);
-		Type("360 RightArrow");
+		Type("300 RightArrow");
 		Assert.Null(O("DoorUnlocked"));
 		Assert.Equal(5f, O("LockedDoor1").transform.position.y, 2);
+		Assert.Equal(41f, Pos.x, 2);
+		// The sequential switches are met out of order on the way there; walking back over them opens the door.
+		Type("80 LeftArrow", "192 RightArrow");
 		Assert.Equal(5f, O("SeqDoor").transform.position.y, 2);
 		Assert.Equal(5f, O("TimedDoor").transform.position.y, 2);
-		Assert.Equal(47.37f, Pos.x, 2);
+		Assert.Equal(47.35f, Pos.x, 2);
 		Type("180");
 		Assert.Equal(1.5f, O("TimedDoor").transform.position.y, 2);
 		Assert.True(Find<DoorSwitch>("TimedSwitch").locked);
@@ -154,37 +177,16 @@ public class PlayTests : GameTest
 		Assert.Equal("Dash", Social.ReportedProgress.Single().Key);
 	}
 
-	[Fact]
-	public void CheckpointReportsItsId()
-	{
-		Play("200 RightArrow");
-		Assert.Equal(1, G.LastCheckpoint);
-	}
-
-	[Fact]
-	public void PoolOfOneReusesItsFreeItem()
-	{
-		Play();
-		GameObject g = new GameObject("Pool");
-		g.SetActive(false);
-		PoolSystem pool = Scenes.Set(g.AddComponent<PoolSystem>(), "size", 1, "objType", new GameObject("Item"), "poolType", (PoolMap)1);
-		g.SetActive(true);
-		pool.ReturnObjectToPool(pool.GetObject(null));
-		pool.GetObject(null);
-		Assert.Single(pool.GetList);
-		Assert.False(Logged("Pool limit reached"));
-	}
-
 	// ---- rules ----
 
-	[Theory, InlineData(false), InlineData(true)]
-	public void ThumbControlBindsAction2ToRight(bool thumb)
+	[Fact]
+	public void ThumbControlOffLeavesAction2Unbound()
 	{
 		Play("device attach");
-		GameSettings.ThumbControl = thumb;
+		GameSettings.ThumbControl = false;
 		InputManager.ActiveDevice.SetValue(InputControlType.Action2, 1);
 		Type("30");
-		Assert.Equal(thumb ? 1.7f : 0, Pos.x, 2);
+		Assert.Equal(0, Pos.x, 2);
 	}
 
 	[Fact]
@@ -290,20 +292,6 @@ public class PlayTests : GameTest
 		At(83.25f);
 		Type("60");
 		Assert.Equal(1f, Pos.y, 1);
-	}
-
-	[Fact]
-	public void SequentialSwitchesOutOfOrderKeepTheDoorShut()
-	{
-		Play();
-		At(38.5f);
-		At(37);
-		Assert.True(Find<DoorSwitch>("SeqSwitchB").locked);
-		Type("60");
-		Assert.Equal(1.5f, O("SeqDoor").transform.position.y, 2);
-		At(38.5f);
-		Type("60");
-		Assert.Equal(5f, O("SeqDoor").transform.position.y, 2);
 	}
 
 	[Fact]

@@ -187,6 +187,7 @@ namespace UnityEngine
 				else if (c is Button button) sb.Append(" button").Append(button.IsInteractable() ? "" : "(off)");
 				else if (c is Toggle toggle) sb.Append(" toggle=").Append(toggle.isOn ? "on" : "off").Append(toggle.IsInteractable() ? "" : "(off)");
 				else if (c is Slider slider) sb.Append(string.Format(" slider={0:0.##}", slider.value)).Append(slider.IsInteractable() ? "" : "(off)");
+				else if (c is Camera camera) sb.Append(camera.orthographic ? string.Format(" camera size={0:0.##}", camera.orthographicSize) : " camera perspective");
 			}
 			sb.Append('\n');
 			foreach (Transform child in g.transform.children.ToArray()) DumpTree(child.go, depth + 1, sb);

@@ -11,8 +11,6 @@ public class EffectSoundSource : MonoBehaviour
 
 	private void Awake() {
 		_source = GetComponent<AudioSource>();
-		if (_source == null)
-			_source = gameObject.AddComponent<AudioSource>();
 	}
 
 	public void Play(AudioClip clip, float volume, float sfxVolume, bool loop) {
@@ -43,15 +41,8 @@ public class EffectSoundSource : MonoBehaviour
 	}
 
 	public void StopSound() {
-		if (!gameObject.activeSelf)
-			return;
 		_source.Stop();
-		if (!SoundManager.IsNull())
-			SoundManager.instance.Release(this);
-		PoolSystem pool = PoolDictionary.GetInstance((int)PoolMap.Sound);
-		if (pool != null)
-			pool.ReturnObjectToPool(gameObject);
-		else
-			gameObject.SetActive(false);
+		SoundManager.instance.Release(this);
+		PoolDictionary.GetInstance((int)PoolMap.Sound).ReturnObjectToPool(gameObject);
 	}
 }

@@ -62,12 +62,7 @@ public class IAPPurchaser : Singleton<IAPPurchaser>, IStoreListener
 	}
 
 	private void Buy(string productId) {
-		Product product = _controller != null ? _controller.products.WithID(productId) : null;
-		if (product == null || !product.availableToPurchase) {
-			Debug.LogError("Product not available: " + productId);
-			return;
-		}
-		_controller.InitiatePurchase(product);
+		_controller.InitiatePurchase(_controller.products.WithID(productId));
 	}
 
 	private static IPurchaseStore FindStore() {
@@ -99,12 +94,7 @@ public class IAPPurchaser : Singleton<IAPPurchaser>, IStoreListener
 				OnAcquireFullGame();
 			return PurchaseProcessingResult.Complete;
 		}
-		// Left pending when no store can take it; billing delivers it again later.
 		IPurchaseStore store = FindStore();
-		if (store == null) {
-			Debug.LogError("No store to deliver " + id);
-			return PurchaseProcessingResult.Pending;
-		}
 		if (id == StoreProducts.Lives)
 			store.SimpleBuyLifes(livesPerPack);
 		else if (id == StoreProducts.NoAds)

@@ -13,8 +13,6 @@ public class LivesSystemClock : MonoBehaviour
 
 	private void Update() {
 		ApplicationManager app = Singleton<ApplicationManager>.instance;
-		if (app == null)
-			return;
 		float left = NecroSettings.SETTINGS.TimeToRecoverLife * 3600f - app.currentTimeToRecoverLife;
 		int seconds = Mathf.CeilToInt(Mathf.Max(0f, left));
 		timeText.text = string.Format("{0:00}:{1:00}", seconds / 60, seconds % 60);

@@ -16,7 +16,7 @@ public class LocalizationManager : Singleton<LocalizationManager>
 	};
 
 	public static string[] GetLanguageNames() {
-		return (string[])LanguageNames.Clone();
+		return LanguageNames;
 	}
 
 	public LocalizationLanguage LocalizationLanguage {

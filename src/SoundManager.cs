@@ -46,8 +46,6 @@ public class SoundManager : Singleton<SoundManager>
 
 	private EffectSoundSource Play(AudioClip clip, float volume, bool loop) {
 		PoolSystem pool = PoolDictionary.GetInstance((int)PoolMap.Sound);
-		if (clip == null || pool == null)
-			return null;
 		EffectSoundSource source = pool.GetObject(gameObject).GetComponent<EffectSoundSource>();
 		source.Play(clip, volume, _sfxVolume, loop);
 		// Objects the pool took back on a reset are dropped here.

@@ -37,10 +37,6 @@ namespace Cat.GameManagement
 
 		// The play time in seconds goes to the leaderboard in milliseconds.
 		public void SaveLeaderboardScore(float playTime) {
-			if (!Authenticated) {
-				Debug.Log("Leaderboard score kept until signed in");
-				return;
-			}
 			Social.ReportScore((long)(playTime * 1000f), LeaderboardId, success => {
 				if (success) {
 					PlayerPrefs.SetInt("SentLeaderboard", 1);
@@ -50,8 +46,7 @@ namespace Cat.GameManagement
 		}
 
 		public void MainMenuEnabled() {
-			ApplicationManager app = Singleton<ApplicationManager>.instance;
-			if (AddsManager.IsNull() || (app != null && app.SaveData != null && app.SaveData.hideAdds))
+			if (Singleton<ApplicationManager>.instance.SaveData.hideAdds)
 				return;
 			if (_bannerLoaded) {
 				AddsManager.instance.showBanner();

@@ -29,9 +29,6 @@ namespace Cat.GameManagement
 			_busy = true;
 			try {
 				SaveFile.Write(SavePath, data);
-			} catch (Exception e) {
-				Debug.LogError("Could not write the save: " + e.Message);
-				return;
 			} finally {
 				_busy = false;
 			}

@@ -23,17 +23,14 @@ namespace Cat.IO
 			}
 		}
 
-		// Written to a temporary file first, so a failed write leaves the old save whole.
 		public static void Write(string path, SaveData data) {
 			if (data == null) {
 				File.Delete(path);
 				return;
 			}
-			string temp = path + ".tmp";
-			using (FileStream stream = File.Create(temp)) {
+			using (FileStream stream = File.Create(path)) {
 				new BinaryFormatter().Serialize(stream, data);
 			}
-			File.Move(temp, path, true);
 		}
 	}
 }

@@ -8,11 +8,13 @@ public class BaseVolumeSliderHandler : MonoBehaviour
 	public float volume;
 
 	// Listens from Start, so the value set in Awake from the settings is not written back.
-	protected virtual void Start() {
+	protected virtual void Start()
+	{
 		mainSlider.onValueChanged.AddListener(value => ValueChangeCheck());
 	}
 
-	public virtual void ValueChangeCheck() {
+	public virtual void ValueChangeCheck()
+	{
 		volume = mainSlider.value;
 	}
 }

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// A pooled sound object: plays one clip and goes back to the pool when it ends or is stopped.
+/// <summary>
+/// A pooled sound object: plays one clip and goes back to the pool when it ends or is stopped.
+/// </summary>
 public class EffectSoundSource : MonoBehaviour
 {
 	private AudioSource _source;
@@ -42,7 +44,7 @@ public class EffectSoundSource : MonoBehaviour
 
 	public void StopSound() {
 		_source.Stop();
-		SoundManager.instance.Release(this);
+		Singleton<SoundManager>.instance.Release(this);
 		PoolDictionary.GetInstance((int)PoolMap.Sound).ReturnObjectToPool(gameObject);
 	}
 }

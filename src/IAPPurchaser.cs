@@ -4,7 +4,9 @@ using Stores;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
-// Buys through the store's billing; a paid purchase is handed to the IPurchaseStore in the scene.
+/// <summary>
+/// Buys through the store's billing; a paid purchase is handed to the IPurchaseStore in the scene.
+/// </summary>
 public class IAPPurchaser : Singleton<IAPPurchaser>, IStoreListener
 {
 	public static event Action OnAcquireFullGame;

@@ -1,7 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// Shows the wait until the next life comes back, as minutes:seconds.
+/// <summary>
+/// Shows the wait until the next life comes back, as minutes:seconds.
+/// </summary>
 public class LivesSystemClock : MonoBehaviour
 {
 	[SerializeField]

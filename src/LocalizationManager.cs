@@ -6,7 +6,9 @@ public struct LocalizationLanguage
 	public bool IsTraditionalChinese;
 }
 
-// The chosen language, kept in PlayerPrefs. Traditional Chinese is Chinese with its own script.
+/// <summary>
+/// The chosen language, kept in PlayerPrefs. Traditional Chinese is Chinese with its own script.
+/// </summary>
 public class LocalizationManager : Singleton<LocalizationManager>
 {
 	private const string TraditionalChinese = "Chinese (Traditional)";

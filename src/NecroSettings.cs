@@ -1,6 +1,8 @@
 using System;
 
-// Game balance: lives, their recovery, rating and buying offers, and the checkpoints in play order.
+/// <summary>
+/// Game balance: lives, their recovery, rating and buying offers, and the checkpoints in play order.
+/// </summary>
 public class NecroSettings
 {
 	public static readonly NecroSettings SETTINGS = new NecroSettings();

@@ -3,7 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-// Music on its own source; effects on pooled EffectSoundSources.
+/// <summary>
+/// Music on its own source; effects on pooled EffectSoundSources.
+/// </summary>
 public class SoundManager : Singleton<SoundManager>
 {
 	private const float MusicFadeOutTime = 1f;

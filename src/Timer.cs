@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using MovementEffects;
 
-// Calls back once after some seconds of game (scaled) time, unless destroyed first.
+/// <summary>
+/// Calls back once after some seconds of game (scaled) time, unless destroyed first.
+/// </summary>
 public class Timer
 {
 	private bool _destroyed;

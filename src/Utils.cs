@@ -20,7 +20,9 @@ public static class MathUtils
 	}
 }
 
-// Wall-clock seconds, which go on while the app is closed.
+/// <summary>
+/// Wall-clock seconds, which go on while the app is closed.
+/// </summary>
 public static class ElapsedTime
 {
 	public static int GetCurrentTimeInSeconds() {

@@ -3,15 +3,20 @@ using UnityEngine.Rendering;
 
 namespace Cat.PlataformUtils
 {
-	public static class PlatformUtils
-	{
-		public static bool IsMobileBuild {
-			get { return Application.isMobilePlatform; }
-		}
+    /// <summary>
+    /// What the game runs on: a mobile build or not, and whether the engine's splash screen shows.
+    /// </summary>
+    public static class PlatformUtils
+    {
+        public static bool IsMobileBuild
+        {
+            get { return Application.isMobilePlatform; }
+        }
 
-		// True while the engine's splash screen is still showing.
-		public static bool UnitySplashScreenEnabled {
-			get { return !SplashScreen.isFinished; }
-		}
-	}
+        // True while the engine's splash screen is still showing.
+        public static bool UnitySplashScreenEnabled
+        {
+            get { return !SplashScreen.isFinished; }
+        }
+    }
 }

@@ -726,7 +726,6 @@ public class MainMenuUiManager : MonoBehaviour, Cat.GameManagement.IPurchaseStor
 
     void FullGameAcquired()
     {
-        GameSettings.IsGameUnlocked = true;
         ClearBuyButtons();
     }
     /// <summary>

@@ -352,25 +352,21 @@ public class LevelTests : GameTest
 	[Fact]
 	public void DebugComponentsDoTheirWork()
 	{
-		Play();
-		GameObject body = new GameObject("Stutter", typeof(Rigidbody2D));
-		TestStutter stutter = body.AddComponent<TestStutter>();
+		Boot("Debug", false, "20");
+		TestStutter stutter = C<TestStutter>("StutterBody");
 		Assert.Equal((false, 0), (stutter.enabled, QualitySettings.vSyncCount));
 		Type("250");
-		Assert.True(stutter.enabled && body.transform.position.x > 0);
+		Assert.True(stutter.enabled && stutter.transform.position.x > 0);
 		Type("1 N", "60");
 		Assert.Equal(TestStutter.MoveType.Normal, stutter._moveType);
 		Type("1 V");
 		Assert.Equal(1, QualitySettings.vSyncCount);
-		ProfilerDataSaverComponent profiler = new GameObject("Profiler").AddComponent<ProfilerDataSaverComponent>();
-		Type("1");
-		profiler.RecordData();
-		Type("2");
+		Type("click RecordProfilerButton", "1");
 		Assert.Equal((Path.Combine(DataPath, "profilerLog0"), true), (Path.GetFullPath(Profiler.logFile), Profiler.enabled));
 		Type("300");
 		Assert.EndsWith("profilerLog1", Profiler.logFile);
 		Assert.False(On("PauseOptionsScreen"));
-		new GameObject("OptionsTest").AddComponent<TestOptionsScreen>();
+		Type("click TestOptionsButton");
 		Assert.True(On("PauseOptionsScreen"));
 	}
 
@@ -391,18 +387,13 @@ public class LevelTests : GameTest
 		Camera cam = new GameObject("WideCamera").AddComponent<Camera>();
 		cam.aspect = 2.4f;
 		wide.AddComponent<UIScaler>().camera = cam;
-		GameObject hidden = new GameObject("Hidden", typeof(SpriteRenderer), typeof(HideSprite));
-		GameObject burst = new GameObject("Burst", typeof(ParticleSystem));
-		ParticleSystem.MainModule main = burst.GetComponent<ParticleSystem>().main;
-		main.duration = 1;
-		burst.AddComponent<AutoDestroyParticle>();
 		Type("30");
 		Assert.Equal(new Vector2(2050, 900), wide.GetComponent<CanvasScaler>().referenceResolution);
 		Assert.NotEqual(new Vector2(2050, 900), C<CanvasScaler>("GameCanvas").referenceResolution);
-		Assert.Null(hidden.GetComponent<SpriteRenderer>());
-		Assert.True(On("Burst"));
+		Assert.Null(C<SpriteRenderer>("InvisibleDeadStep"));
+		Assert.True(On("SpawnBurst"));
 		Type("40");
-		Assert.False(On("Burst"));
+		Assert.False(On("SpawnBurst"));
 		// The sound pool hands out its free items, then grows with a warning.
 		PoolSystem pool = PoolDictionary.GetInstance((int)PoolMap.Sound);
 		int size = pool.GetList.Count;

@@ -1,5 +1,4 @@
 // Saving, levels, endings, camera, checkpoints, culling, fireballs, debug tools and small components, driven through the start's scenes.
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Cat.CatCulling;

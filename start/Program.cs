@@ -18,6 +18,12 @@ public static class Runner
 		Engine.SetPlatform(standalone ? RuntimePlatform.WindowsPlayer : RuntimePlatform.Android, !standalone);
 		_gamepad = null;
 		Scenes.Register();
+		// Past the demo wall only with the full game, as play itself holds there.
+		if (scene != null && scene != BootScene && scene != "Level2" && scene != "Debug" && !GameSettings.IsGameUnlocked)
+		{
+			Engine.Output.WriteLine("The full game is needed to start in " + scene + ": starting the main menu.");
+			scene = null;
+		}
 		if (scene == null || scene == BootScene)
 		{
 			SceneManager.LoadScene(BootScene);

@@ -20,7 +20,16 @@ public class LevelTests : GameTest
 	static T C<T>(string name) where T : Component => Find<T>(name);
 	static float R(float v) => (float)System.Math.Round(v, 1);
 
-	void Play(string level = "Level2") => Boot(level, false, "20");
+	void Play(string level = "Level2")
+	{
+		if (level != "Level2")
+		{
+			// Past the demo wall: the full game, paid by the test's own call.
+			Boot(null, false, "2");
+			UnityEngine.Purchasing.UnityPurchasing.SimulatePaidPurchase(Stores.StoreProducts.FullGame);
+		}
+		Boot(level, false, "20");
+	}
 
 	// Puts the player on the object, standing at y, and runs the frames.
 	void At(string name, int frames = 3, float y = 0.5f)

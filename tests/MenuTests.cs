@@ -438,5 +438,8 @@ public class MenuTests : GameTest
 		Assert.Equal(paid ? "Level3" : "Level2", LevelManager.instance.currLevelName);
 		Type("click DemoCloseButton", "300 RightArrow");
 		Assert.Equal((paid ? "Level3" : "Level2", true), (LevelManager.instance.currLevelName, Gm.PlayerController.transform.position.x < 131));
+		// The start opens a level past the wall only with the full game; else the main menu.
+		Boot("Level3", false, "30");
+		Assert.Equal(!paid, Shown("NewGameButton") != null);
 	}
 }

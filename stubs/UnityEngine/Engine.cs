@@ -184,6 +184,7 @@ namespace UnityEngine
 				if (!c.live) continue;
 				if (c is Text text) sb.Append(" text=\"").Append(text.text).Append('"');
 				else if (c is Image image) sb.Append(" image").Append(image.sprite != null ? "=" + image.sprite.name : "");
+				else if (c is SpriteRenderer sprite) sb.Append(" sprite").Append(sprite.sprite != null ? "=" + sprite.sprite.name : "");
 				else if (c is Button button) sb.Append(" button").Append(button.IsInteractable() ? "" : "(off)");
 				else if (c is Toggle toggle) sb.Append(" toggle=").Append(toggle.isOn ? "on" : "off").Append(toggle.IsInteractable() ? "" : "(off)");
 				else if (c is Slider slider) sb.Append(string.Format(" slider={0:0.##}", slider.value)).Append(slider.IsInteractable() ? "" : "(off)");

@@ -185,10 +185,15 @@ namespace UnityEngine.Rendering
 
 namespace UnityEngine.Profiling
 {
-	// Keeps its settings; nothing is profiled here.
+	// Keeps its settings and prints each log file it is given; nothing is profiled here.
 	public static class Profiler
 	{
-		public static string logFile { get; set; } = "";
+		static string _logFile = "";
+		public static string logFile
+		{
+			get => _logFile;
+			set { _logFile = value; if (!string.IsNullOrEmpty(value)) Engine.Log("Profiler: log file " + value); }
+		}
 		public static bool enableBinaryLog { get; set; }
 		public static bool enabled { get; set; }
 	}

@@ -31,6 +31,12 @@ public abstract class GameTest : IDisposable
 		}
 	}
 
+	/// <summary>The store's answer to a paid purchase: only a test's own call pays.</summary>
+	protected static void Pay(string product)
+	{
+		UnityEngine.Purchasing.UnityPurchasing.SimulatePaidPurchase(product);
+	}
+
 	protected static bool Logged(string text)
 	{
 		return Engine.LogLines.Any(l => l.Contains(text));

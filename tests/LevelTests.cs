@@ -26,7 +26,7 @@ public class LevelTests : GameTest
 		{
 			// Past the demo wall: the full game, paid by the test's own call.
 			Boot(null, false, "2");
-			UnityEngine.Purchasing.UnityPurchasing.SimulatePaidPurchase(Stores.StoreProducts.FullGame);
+			Pay(Stores.StoreProducts.FullGame);
 		}
 		Boot(level, false, "20");
 	}

@@ -7,7 +7,6 @@ using Cat.IO;
 using InControl;
 using Stores;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using Xunit;
 
 public class MenuTests : GameTest
@@ -30,8 +29,6 @@ public class MenuTests : GameTest
 		SaveFile.Write(SavePath, s);
 		prefs?.Invoke();
 	}
-
-	void Pay(string product) => UnityPurchasing.SimulatePaidPurchase(product);
 
 	[Fact]
 	public void Boots()

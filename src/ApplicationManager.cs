@@ -193,7 +193,7 @@ public class ApplicationManager : Singleton<ApplicationManager>
 		}
       
 		GameObject MainMenuCanvasVar = GameObject.Find("MainMenuCanvas");
-		if (mainMenuUi) {
+		if (mainMenuUi == null && MainMenuCanvasVar != null) {
 			mainMenuUi = MainMenuCanvasVar.GetComponent<MainMenuUiManager>();
 		}
 		// Defaults are written once per install, tracked by the FirstRun key.
@@ -208,9 +208,8 @@ public class ApplicationManager : Singleton<ApplicationManager>
 				saveData = new SaveData {
 					currentLives = NecroSettings.SETTINGS.InitialLives
 				};
-				SaveData = saveData;
 			}
-			_saveData = saveData;
+			SaveData = saveData;
 			if (!NecroSettings.SETTINGS.enableLivesSystem) {
 				_saveData.infiniteLives = true;
 			}
@@ -447,7 +446,7 @@ public class ApplicationManager : Singleton<ApplicationManager>
 		if (!Singleton<GameManager>.IsNull()) {
 			return Singleton<GameManager>.instance.CurrentLives < _maxLives;            
 		} else {
-			return this._saveData.currentLives < _maxLives;
+			return this._saveData != null && this._saveData.currentLives < _maxLives;
 		}
 	}
 

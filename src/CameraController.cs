@@ -177,10 +177,8 @@ public class CameraController : MonoBehaviour
 
     public void LerpPanner(Vector3 target)
     {
-        // The smooth time here is scaled by frame delta, so the easing speed depends on frame
-        // time.
         if (!Utils.AlmostEqualV3(target, pannerLerpedOffset))
-            pannerLerpedOffset = Vector3.SmoothDamp(pannerLerpedOffset, target, ref pannerLerpVelocity, pannerLerpVal * ApplicationManager.CurrDeltaTime);
+            pannerLerpedOffset = Vector3.SmoothDamp(pannerLerpedOffset, target, ref pannerLerpVelocity, pannerLerpVal);
 
     }
 
@@ -286,9 +284,7 @@ public class CameraController : MonoBehaviour
         // Locking restarts the follow speed low at 0.07 and lets it climb back toward 0.5 over
         // frames.
         modifier = 0.07f;
-        // StopCoroutine with a fresh enumerator does not match the running one, so earlier chains
-        // keep running.
-        StopCoroutine(IncreaseLerpSpeed());
+        StopAllCoroutines();
         StartCoroutine(IncreaseLerpSpeed());
     }
 
@@ -325,7 +321,7 @@ public class CameraController : MonoBehaviour
             if (Utils.FloatIsApproximately(_transform.position.x, target.position.x, 0.05f))
             {
                 lerpingBackFromHalterX = false;
-                StopCoroutine(IncreaseLerpSpeed());
+                StopAllCoroutines();
             }
         }
 
@@ -334,7 +330,7 @@ public class CameraController : MonoBehaviour
             if (Utils.FloatIsApproximately(_transform.position.y, target.position.y, 0.01f))
             {
                 lerpingBackFromHalterY = false;
-                StopCoroutine(IncreaseLerpSpeed());
+                StopAllCoroutines();
             }
         }
 

@@ -49,13 +49,13 @@ public class CatLabelDebug : MonoBehaviour
                 eraseTime = Time.time + duration
             });
 
-        // Expired labels are pruned only when a new label is drawn; duration 0 makes a label
-        // expire at once.
+        // Expired labels are pruned only when a new label is drawn; a label with duration 0 stays
+        // until a later call.
         var remove = new List<DebugLabel>();
         for (var i = 0; i < Instance._labels.Count; i++)
         {
             var l = Instance._labels[i];
-            if (l.eraseTime <= Time.time)
+            if (l.eraseTime < Time.time)
                 remove.Add(l);
         }
 

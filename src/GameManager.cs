@@ -332,6 +332,9 @@ public class GameManager : Singleton<GameManager>
 		global::PlayerController.OnPlayerRespawn -= OnPlayerRespawn;
 		global::PlayerController.OnPlayerDies -= OnPlayerDied;
 		CollectibleScript.OnCollected -= CheckAllDvdsCollected;
+		InputManager.OnDeviceAttached -= OnDeviceAttached;
+		InputManager.OnDeviceDetached -= OnDeviceDetached;
+		InputManager.OnActiveDeviceChanged -= OnDeviceChanged;
 		UIManager.OnPupHint -= OnPuphint;
 	}
 

@@ -196,7 +196,8 @@ public class MainMenuUiManager : MonoBehaviour, Cat.GameManagement.IPurchaseStor
         // It counts as a new game when there is no save or no current level.
         var allBossBeaten = save == null || save.currLevel == null;
 
-        UpdateLivesText(save.currentLives, save.infiniteLives || save.temporaryInfiniteLives);
+        if (save != null)
+            UpdateLivesText(save.currentLives, save.infiniteLives || save.temporaryInfiniteLives);
 
         // On a new game this also drops the continue item from menuItems.
         SetContinueButtonSate(allBossBeaten);

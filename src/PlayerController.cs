@@ -803,7 +803,7 @@ public class PlayerController : MonoBehaviour
 			
 		if (!_isDead)
 		{
-			_playerAnimationState.Grounded = _controller.isGrounded && (_velocity.y <= 0.01f || _velocity.y >= -0.01f);
+			_playerAnimationState.Grounded = _controller.isGrounded && (_velocity.y <= 0.01f && _velocity.y >= -0.01f);
 		}
 
 		// Fetch some input data and store it as the InputState

@@ -128,6 +128,8 @@ public class LevelTests : GameTest
 		Assert.Equal("Level3", Saved().currLevel);
 		At("NecrowarpEntrance", 90);
 		Assert.Equal(("Level2", 0f, false), (LM.currLevelName, P.position.x, G.paused));
+		Type("device attach", "device detach");
+		Assert.Single(Engine.LogLines, l => l.Contains("OnDeviceDetached"));
 	}
 
 	[Fact]
@@ -193,7 +195,9 @@ public class LevelTests : GameTest
 		Assert.Equal((5f, false), (Camera.main.orthographicSize, G.paused));
 		Type("60 RightArrow");
 		Assert.InRange(Cam.position.x, 2f, P.position.x);
-		At("CameraPanner", 60);
+		At("CameraPanner", 15);
+		Assert.InRange(Cam.position.y, 0.5f, 1f);
+		Type("60");
 		Assert.Equal((15.5f, 1.5f), (R(Cam.position.x), R(Cam.position.y)));
 		At("CameraZoomerIn", 70);
 		Assert.Equal(2.5f, Camera.main.orthographicSize);

@@ -70,8 +70,17 @@ namespace DebugUtils
 
             foreach (var item in allAsmbl)
             {
-                // GetTypes can throw for assemblies with types that fail to load.
-                System.Type[] types = item.GetTypes();
+                // GetTypes throws for assemblies with types that fail to load; the ones that did load
+                // are still scanned.
+                System.Type[] types;
+                try
+                {
+                    types = item.GetTypes();
+                }
+                catch (ReflectionTypeLoadException e)
+                {
+                    types = System.Array.FindAll(e.Types, t => t != null);
+                }
                 foreach (var _item in types)
                 {
                     if (!_item.Name.Contains("Collider2D"))

@@ -27,6 +27,9 @@ namespace Cat.CatCulling
             for (int i = 0; i < Cullables.Count; i++)
             {
                 CullableMonobehaviour cull = Cullables[i];
+                if (cull == null)
+                    continue;
+
                 cull.ManagedByCullingGroup = true;
 
                 SineCombineBehaviour comb = cull as SineCombineBehaviour;

@@ -13,7 +13,7 @@ namespace Cat.CatCulling
 
         static readonly CatLog<CullableMonobehaviour> Log = new CatLog<CullableMonobehaviour>();
 
-        void Awake()
+        protected virtual void Awake()
         {
             _anim = GetComponent<Animator>();
         }

@@ -49,8 +49,11 @@ namespace Cat.CatCulling
 
         void OnDestroy()
         {
-            // The callback is cleared before Dispose; if Start never got past its wait, cg is null
-            // here.
+            // The callback is cleared before Dispose; if Start never got past its wait, there is no
+            // cg to release.
+            if (cg == null)
+                return;
+
             cg.onStateChanged = null;
             cg.Dispose();
             cg = null;

@@ -18,8 +18,9 @@ namespace Cat.CatCulling
         /// </summary>
         float _originalOrthoSize = float.MinValue;
 
-        protected void Awake()
+        protected override void Awake()
         {
+            base.Awake();
             Timing.RunCoroutine(WaitInfo());
         }
 

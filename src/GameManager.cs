@@ -47,8 +47,7 @@ public class GameManager : Singleton<GameManager>
 	public delegate void OnNotesShownAction();
 
 	/// <summary>
-	/// Minimum seconds between interstitial ads; CanShowAdds uses a literal 90 rather than this
-	/// constant.
+	/// Minimum seconds between interstitial ads.
 	/// </summary>
 	private const int TimeBetweenIntertitials = 90;
 
@@ -218,14 +217,14 @@ public class GameManager : Singleton<GameManager>
 		_cachedApplicationManager = Singleton<ApplicationManager>.instance;
 		_achievementController = _achievementController ?? new AchievementController();
 		_achievementController.Register();
-		GameObject gameObject;
+		GameObject spawnObject;
 		// The respawn position defaults to the "Pspawn" object when the scene has one.
-		if ((bool)(gameObject = GameObject.Find("Pspawn")))
+		if ((bool)(spawnObject = GameObject.Find("Pspawn")))
 		{
-			currQuickRespawnerData.currentRespawnPos = (SerializableV2)gameObject.transform.position;
+			currQuickRespawnerData.currentRespawnPos = (SerializableV2)spawnObject.transform.position;
 		}
 		PlayerController = GameObject.Find("Player1").GetComponent<PlayerController>();
-		CameraController = ((Component)Camera.main).GetComponent<CameraController>();
+		CameraController = Camera.main.GetComponent<CameraController>();
 		GameOver = false;
 		global::PlayerController.OnPlayerDies += OnPlayerDied;
 		global::PlayerController.OnPlayerRespawn += OnPlayerRespawn;
@@ -275,18 +274,18 @@ public class GameManager : Singleton<GameManager>
 
 	public void OnCheckpoint(ushort checkpointId)
 	{
-		int num = IsValidCheckpoint(checkpointId);
+		int checkpointIndex = IsValidCheckpoint(checkpointId);
 		// Only a later checkpoint that is the next one in the settings list advances progress;
 		// skipped or repeated ones are ignored.
-		if (LastCheckpoint < checkpointId && num >= 0)
+		if (LastCheckpoint < checkpointId && checkpointIndex >= 0)
 		{
-			float progress = NecroSettings.SETTINGS.GetProgress(LastCheckpoint);
+			float previousProgress = NecroSettings.SETTINGS.GetProgress(LastCheckpoint);
 			LastCheckpoint = checkpointId;
-			float progress2 = NecroSettings.SETTINGS.GetProgress(LastCheckpoint);
+			float newProgress = NecroSettings.SETTINGS.GetProgress(LastCheckpoint);
 			float percentageToOfferBuyGame = NecroSettings.SETTINGS.PercentageToOfferBuyGame;
 			// The buy offer appears only on the checkpoint that crosses the threshold, never again
 			// after it.
-			if (progress < percentageToOfferBuyGame && progress2 > percentageToOfferBuyGame && !HasInfiniteLife())
+			if (previousProgress < percentageToOfferBuyGame && newProgress > percentageToOfferBuyGame && !HasInfiniteLife())
 			{
 				PopupScreenController.ShowBuyGameOfferPopup();
 			}
@@ -300,10 +299,10 @@ public class GameManager : Singleton<GameManager>
 	private int IsValidCheckpoint(ushort checkpointId)
 	{
 		int[] checkpoints = NecroSettings.SETTINGS.checkpoints;
-		int num = 0;
+		int currentIndex = 0;
 		for (int i = 0; i < checkpoints.Length; i++)
 		{
-			num = i;
+			currentIndex = i;
 			if (checkpoints[i] >= LastCheckpoint)
 			{
 				break;
@@ -318,9 +317,9 @@ public class GameManager : Singleton<GameManager>
 			}
 			return -1;
 		}
-		if (num + 1 < checkpoints.Length && checkpoints[num + 1] == checkpointId)
+		if (currentIndex + 1 < checkpoints.Length && checkpoints[currentIndex + 1] == checkpointId)
 		{
-			return num + 1;
+			return currentIndex + 1;
 		}
 		return -1;
 	}
@@ -358,10 +357,10 @@ public class GameManager : Singleton<GameManager>
 			PopupScreenController.ShowNoLifePopup(true);
 			return;
 		}
-		bool flag = CallRatePopup();
+		bool ratePopupShown = CallRatePopup();
 		// An interstitial is shown only when the rate popup did not appear and 90 seconds have
 		// passed; otherwise one is preloaded unless ads are hidden.
-		if (!flag && CanShowAdds())
+		if (!ratePopupShown && CanShowAdds())
 		{
 			lastAddsTime = Time.time;
 			Singleton<AddsManager>.instance.ShowInterstitial();
@@ -397,8 +396,8 @@ public class GameManager : Singleton<GameManager>
 
 	public bool CanShowAdds()
 	{
-		bool flag = Time.time - lastAddsTime > 90f;
-		return !Singleton<ApplicationManager>.instance.SaveData.hideAdds && flag;
+		bool adTimePassed = Time.time - lastAddsTime > TimeBetweenIntertitials;
+		return !Singleton<ApplicationManager>.instance.SaveData.hideAdds && adTimePassed;
 	}
 
 	private void Update()
@@ -487,7 +486,7 @@ public class GameManager : Singleton<GameManager>
 	{
 		if (PlayerController != null)
 		{
-			((Component)PlayerController).transform.position = pos;
+			PlayerController.transform.position = pos;
 		}
 		else
 		{
@@ -503,7 +502,7 @@ public class GameManager : Singleton<GameManager>
 		{
 			yield return Timing.WaitForOneFrame;
 		}
-		((Component)PlayerController).transform.position = pos;
+		PlayerController.transform.position = pos;
 	}
 
 	private void OnApplicationPause(bool pause)
@@ -567,7 +566,7 @@ public class GameManager : Singleton<GameManager>
 		_cachedApplicationManager._dvds = DvdsCollected;
 		_cachedApplicationManager._maxLives = NecroSettings.SETTINGS.GetMaxLivesWonFreely(DvdsCollected);
 		// Collecting all 20 DVDs grants the endless jetpack one second later.
-		if (DvdsCollected == 20)
+		if (DvdsCollected == MaxDVDs)
 		{
 			Timer.Countdown(1f, delegate
 			{
@@ -580,15 +579,13 @@ public class GameManager : Singleton<GameManager>
 	internal void DestroyChildZombies()
 	{
 		// Children are activated first so inactive zombies are also found and destroyed.
-		foreach (Transform item in base.transform)
+		foreach (Transform item in transform)
 		{
-			((Component)item).gameObject.SetActive(true);
+			item.gameObject.SetActive(true);
 		}
-		ZombieBehaviour[] componentsInChildren = GetComponentsInChildren<ZombieBehaviour>();
-		ZombieBehaviour[] array = componentsInChildren;
-		foreach (ZombieBehaviour zombieBehaviour in array)
+		foreach (ZombieBehaviour zombieBehaviour in GetComponentsInChildren<ZombieBehaviour>())
 		{
-			UnityEngine.Object.Destroy(((Component)zombieBehaviour).gameObject);
+			Destroy(zombieBehaviour.gameObject);
 		}
 	}
 }

@@ -48,18 +48,17 @@ public static class GameSettings
 		get
 		{
 			// Defaults to full slider value when never saved.
-			float num = (PlayerPrefs.HasKey("MusicVolume") ? PlayerPrefs.GetFloat("MusicVolume") : 1f);
-			return num;
+			return PlayerPrefs.HasKey("MusicVolume") ? PlayerPrefs.GetFloat("MusicVolume") : 1f;
 		}
 		set
 		{
 			PlayerPrefs.SetFloat("MusicVolume", value);
-			float num = value * 0.25f;
-			Singleton<SoundManager>.instance.SetMusicVolume(num, false);
+			float volume = value * 0.25f;
+			Singleton<SoundManager>.instance.SetMusicVolume(volume, false);
 			PlayerPrefs.Save();
 			if (GameSettings.OnMusicVolumeChange != null)
 			{
-				GameSettings.OnMusicVolumeChange(num);
+				GameSettings.OnMusicVolumeChange(volume);
 			}
 		}
 	}
@@ -76,18 +75,17 @@ public static class GameSettings
 	{
 		get
 		{
-			float num = (PlayerPrefs.HasKey("SFXVolume") ? PlayerPrefs.GetFloat("SFXVolume") : 1f);
-			return num;
+			return PlayerPrefs.HasKey("SFXVolume") ? PlayerPrefs.GetFloat("SFXVolume") : 1f;
 		}
 		set
 		{
 			PlayerPrefs.SetFloat("SFXVolume", value);
-			float num = value * 0.25f;
-			Singleton<SoundManager>.instance.SetSFXVolume(num);
+			float volume = value * 0.25f;
+			Singleton<SoundManager>.instance.SetSFXVolume(volume);
 			PlayerPrefs.Save();
 			if (GameSettings.OnSFXVolumeChange != null)
 			{
-				GameSettings.OnSFXVolumeChange(num);
+				GameSettings.OnSFXVolumeChange(volume);
 			}
 		}
 	}
@@ -97,7 +95,7 @@ public static class GameSettings
 		get
 		{
 			// Off by default, since a missing key reads as 0.
-			return (PlayerPrefs.GetInt("TouchVibration") != 1) ? false : true;
+			return PlayerPrefs.GetInt("TouchVibration") == 1;
 		}
 		set
 		{

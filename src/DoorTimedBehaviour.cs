@@ -45,7 +45,7 @@ public class DoorTimedBehaviour : DoorLockedBaseBehaviour
 
 	public GameObject TestTarget;
 
-	private BoxCollider2D k;
+	private BoxCollider2D _gizmoCollider;
 
 	internal override void OnEnable()
 	{
@@ -53,7 +53,7 @@ public class DoorTimedBehaviour : DoorLockedBaseBehaviour
 		// A door whose tween direction is mostly vertical pushes the player sideways, so its
 		// half-width is used; otherwise its half-height.
 		_hackedFixPositionHorizontally = Mathf.Abs(tweenOrientation.y) > Mathf.Abs(tweenOrientation.x);
-		_hackedHalfDoor = ((!_hackedFixPositionHorizontally) ? ((Collider2D)_collider).bounds.extents.y : ((Collider2D)_collider).bounds.extents.x);
+		_hackedHalfDoor = ((!_hackedFixPositionHorizontally) ? _collider.bounds.extents.y : _collider.bounds.extents.x);
 	}
 
 	public void _Open(bool noWaitToClose, bool playSound)
@@ -201,7 +201,7 @@ public class DoorTimedBehaviour : DoorLockedBaseBehaviour
 		}
 		// Only a closing door pushes the player out, and only when the player is inside its
 		// bounds.
-		if (_isClosing && _isPlayerInBounds && ((Component)col).CompareTag("Player"))
+		if (_isClosing && _isPlayerInBounds && col.CompareTag("Player"))
 		{
 			PlayerController playerController = Singleton<GameManager>.instance.PlayerController;
 			Vector3 offset = CalcExpelOffset(playerController.transform, _hackedFixPositionHorizontally ? playerController.HackWorldPlayerHalfWidth : playerController.HackWorldPlayerHalfHeight);
@@ -214,27 +214,26 @@ public class DoorTimedBehaviour : DoorLockedBaseBehaviour
 	/// </summary>
 	private Vector3 CalcExpelOffset(Transform player, float playerHalf)
 	{
-		Vector3 vector = _transform.InverseTransformPoint(player.position);
+		Vector3 localPos = _transform.InverseTransformPoint(player.position);
 		// Door half plus player half plus a 0.01 margin, e.g. 0.5 + 0.3 + 0.01 = 0.81 units from
 		// the door centre in local space.
-		float num = _hackedHalfDoor + playerHalf + 0.01f;
+		float distance = _hackedHalfDoor + playerHalf + 0.01f;
 		if (_hackedFixPositionHorizontally)
 		{
 			// With a forced side, RightOrUp picks the positive side; with no forced side, the
 			// player goes to whichever side they already stand on.
-			bool hackedFixPositionHorizontally = ((_hackedFixPosition != 0) ? ((_hackedFixPosition == HackedFixPosition.RightOrUp) ? true : false) : (vector.x > 0f));
-			vector.x = (hackedFixPositionHorizontally ? num : (0f - num));
+			bool toRight = ((_hackedFixPosition != HackedFixPosition.None) ? (_hackedFixPosition == HackedFixPosition.RightOrUp) : (localPos.x > 0f));
+			localPos.x = (toRight ? distance : -distance);
 		}
 		else
 		{
-			bool flag = ((_hackedFixPosition != 0) ? ((_hackedFixPosition == HackedFixPosition.RightOrUp) ? true : false) : (vector.y > 0f));
-			vector.y = (flag ? num : (0f - num));
+			bool toUp = ((_hackedFixPosition != HackedFixPosition.None) ? (_hackedFixPosition == HackedFixPosition.RightOrUp) : (localPos.y > 0f));
+			localPos.y = (toUp ? distance : -distance);
 		}
-		Vector3 vector2 = _transform.TransformPoint(vector);
+		Vector3 targetPos = _transform.TransformPoint(localPos);
 		// Subtracting the current position turns the target point into an offset for
 		// HackFixPosition.
-		Vector3 result = vector2 - ((Component)player).transform.position;
-		return result;
+		return targetPos - player.position;
 	}
 
 	[Conditional("UNITY_EDITOR")]
@@ -242,8 +241,8 @@ public class DoorTimedBehaviour : DoorLockedBaseBehaviour
 	{
 		// Caches the collider lazily because gizmos can be drawn in the editor before any
 		// OnEnable.
-		k = k ?? GetComponent<BoxCollider2D>();
-		Gizmos.DrawCube(((Component)this).transform.position, ((Collider2D)k).bounds.size);
+		_gizmoCollider = _gizmoCollider ?? GetComponent<BoxCollider2D>();
+		Gizmos.DrawCube(transform.position, _gizmoCollider.bounds.size);
 		if (_hackedFixPosition == HackedFixPosition.None)
 		{
 			return;
@@ -251,28 +250,28 @@ public class DoorTimedBehaviour : DoorLockedBaseBehaviour
 		Gizmos.color = Color.red;
 		if (Mathf.Abs(tweenOrientation.y) > Mathf.Abs(tweenOrientation.x))
 		{
-			Gizmos.DrawLine(((Component)this).transform.position - Vector3.up, ((Component)this).transform.position + Vector3.up);
+			Gizmos.DrawLine(transform.position - Vector3.up, transform.position + Vector3.up);
 			if (_hackedFixPosition == HackedFixPosition.LeftOrDown)
 			{
 				Gizmos.color = Color.green;
-				Debug.DrawRay(((Component)this).transform.position, Vector3.left, Color.cyan);
+				Debug.DrawRay(transform.position, Vector3.left, Color.cyan);
 			}
 			else if (_hackedFixPosition == HackedFixPosition.RightOrUp)
 			{
 				Gizmos.color = Color.green;
-				Debug.DrawRay(((Component)this).transform.position, Vector3.right, Color.cyan);
+				Debug.DrawRay(transform.position, Vector3.right, Color.cyan);
 			}
 		}
 		else
 		{
-			Gizmos.DrawLine(((Component)this).transform.position - Vector3.right, ((Component)this).transform.position + Vector3.right);
+			Gizmos.DrawLine(transform.position - Vector3.right, transform.position + Vector3.right);
 			if (_hackedFixPosition == HackedFixPosition.LeftOrDown)
 			{
-				Debug.DrawRay(((Component)this).transform.position, Vector3.down, Color.cyan);
+				Debug.DrawRay(transform.position, Vector3.down, Color.cyan);
 			}
 			else if (_hackedFixPosition == HackedFixPosition.RightOrUp)
 			{
-				Debug.DrawRay(((Component)this).transform.position, Vector3.up, Color.cyan);
+				Debug.DrawRay(transform.position, Vector3.up, Color.cyan);
 			}
 		}
 	}

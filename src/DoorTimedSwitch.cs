@@ -24,6 +24,6 @@ public class DoorTimedSwitch : DoorSwitch
 
 	private void EndFlash()
 	{
-		((Renderer)_spriteRenderer).material.SetFloat("_FlashAmount", 0f);
+		_spriteRenderer.material.SetFloat("_FlashAmount", 0f);
 	}
 }

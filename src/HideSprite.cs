@@ -7,10 +7,10 @@ public class HideSprite : MonoBehaviour
 {
 	private void Awake()
 	{
-		SpriteRenderer component;
-		if ((bool)(component = GetComponent<SpriteRenderer>()))
+		SpriteRenderer spriteRenderer;
+		if ((bool)(spriteRenderer = GetComponent<SpriteRenderer>()))
 		{
-			Object.Destroy(component);
+			Object.Destroy(spriteRenderer);
 		}
 	}
 }

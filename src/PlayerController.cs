@@ -270,9 +270,9 @@ public class PlayerController : MonoBehaviour
 			OnBreaker();
 			// The particle child is detached before its tile is destroyed, because destroying a
 			// parent also destroys its children and would stop the effect.
-			Transform _particle = hit.collider.transform.GetChild(0);
-			_particle.SetParent(null);
-			_particle.GetComponent<ParticleSystem>().Play();
+			Transform particle = hit.collider.transform.GetChild(0);
+			particle.SetParent(null);
+			particle.GetComponent<ParticleSystem>().Play();
 
 			if (GameSettings.TouchVibration) Vibration.VibrateHeavy();
 
@@ -350,8 +350,7 @@ public class PlayerController : MonoBehaviour
 		} else if (col.CompareTag("DoorSwitch")) {
 
 			DoorSwitch ds = col.GetComponent<DoorSwitch>();
-			bool isLocked = ds.locked;
-			if (isLocked)
+			if (ds.locked)
 
 				//get the manager, open the door, get the new state of the door and finally write it.
 				_cachedInteractionsManager.OpenLockedDoor(ds.doorId, ref ds);
@@ -501,7 +500,7 @@ public class PlayerController : MonoBehaviour
 		} else if (col.CompareTag("Collectible")) {
 			CollectibleScript cs = col.GetComponent<CollectibleScript>();
 			if (!cs.Collected) {
-				col.GetComponent<CollectibleScript>().Collect();
+				cs.Collect();
 				_cachedSoundManager.PlayAndDestroy(dvdCollectedClip);
 			}
 
@@ -830,7 +829,7 @@ public class PlayerController : MonoBehaviour
 		if (_controller.isGrounded || _controller.isOnOneWayPlatform)
 		{
 			// Reset the jetpack when grounded
-			if ((GotJetpack & (_jetpackState != JetpackState.WarmingUp & _jetpackState != JetpackState.On)))
+			if (GotJetpack && _jetpackState != JetpackState.WarmingUp && _jetpackState != JetpackState.On)
 			{
 				_cachedGameManager.UIManager.DeactivateJetpackBar();
 				ResetJetpack();
@@ -1291,8 +1290,8 @@ public class PlayerController : MonoBehaviour
 		_cachedGameManager.UIManager.DeactivateJetpackBar ();
 
 		// Bounce in center with player
-		float floatDiff = jumpPos.y - transform.position.y;
-		_transform.DOBlendableLocalMoveBy(new Vector3(0, floatDiff, 0), 0.1f, false);
+		float heightDiff = jumpPos.y - transform.position.y;
+		_transform.DOBlendableLocalMoveBy(new Vector3(0, heightDiff, 0), 0.1f, false);
 
 		// The previous countdown is destroyed so that only the latest jump clears _inJumper.
 		if(inJumperTimer != null)
@@ -1479,12 +1478,8 @@ public class PlayerController : MonoBehaviour
 	{
 		// Only the collider's bottom-left corner is cast down, by the skin width, against the
 		// platform mask.
-		RaycastHit2D raycastHit2D = Physics2D.Raycast(BoxCollider.bounds.min, Vector2.down, _controller.skinWidth, _controller.platformMask);
-		if (raycastHit2D)
-		{
-			return true;
-		}
-		return false;
+		RaycastHit2D hit = Physics2D.Raycast(BoxCollider.bounds.min, Vector2.down, _controller.skinWidth, _controller.platformMask);
+		return hit;
 	}
 	
 	void OnCompleteRespawn()

@@ -124,13 +124,13 @@ namespace UnityEngine
 		{
 			float deltaTime = Time.deltaTime;
 			smoothTime = Math.Max(0.0001f, smoothTime);
-			float num = 2f / smoothTime, num2 = num * deltaTime;
-			float num3 = 1f / (1f + num2 + 0.48f * num2 * num2 + 0.235f * num2 * num2 * num2);
+			float omega = 2f / smoothTime, x = omega * deltaTime;
+			float decay = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
 			float change = current - target, orig = target;
 			target = current - change;
-			float temp = (currentVelocity + num * change) * deltaTime;
-			currentVelocity = (currentVelocity - num * temp) * num3;
-			float result = target + (change + temp) * num3;
+			float temp = (currentVelocity + omega * change) * deltaTime;
+			currentVelocity = (currentVelocity - omega * temp) * decay;
+			float result = target + (change + temp) * decay;
 			if (orig - current > 0 == result > orig) { result = orig; currentVelocity = (result - orig) / Math.Max(deltaTime, 1e-6f); }
 			return result;
 		}

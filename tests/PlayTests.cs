@@ -32,8 +32,6 @@ public class PlayTests : GameTest
 		Assert.Equal(y, Pos.y, 2);
 	}
 
-	// ---- jobs ----
-
 	[Fact]
 	public void WalksTurnsFallsAndStopsAtWalls()
 	{
@@ -161,8 +159,6 @@ public class PlayTests : GameTest
 		Assert.False(Zombie.awake);
 		Assert.Equal(92.5f, Zombie.transform.position.x, 2);
 	}
-
-	// ---- mends ----
 
 	[Fact]
 	public void QueuedAchievementsGoOutOnceSignedIn()

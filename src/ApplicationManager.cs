@@ -192,9 +192,9 @@ public class ApplicationManager : Singleton<ApplicationManager>
 			GameObject iapPurchaser = new GameObject("IAPPurchaser", new Type[] { typeof(IAPPurchaser) });
 		}
       
-		GameObject MainMenuCanvasVar = GameObject.Find("MainMenuCanvas");
-		if (mainMenuUi == null && MainMenuCanvasVar != null) {
-			mainMenuUi = MainMenuCanvasVar.GetComponent<MainMenuUiManager>();
+		GameObject mainMenuCanvas = GameObject.Find("MainMenuCanvas");
+		if (mainMenuUi == null && mainMenuCanvas != null) {
+			mainMenuUi = mainMenuCanvas.GetComponent<MainMenuUiManager>();
 		}
 		// Defaults are written once per install, tracked by the FirstRun key.
 		if (!PlayerPrefs.HasKey("FirstRun")) {
@@ -355,9 +355,9 @@ public class ApplicationManager : Singleton<ApplicationManager>
 			Singleton<PlatformManager>.instance.PlatformSaveLoad.Save(null, null);
 		}
 		// The menu reference is looked up again because a level load can replace the canvas.
-		GameObject MainMenuCanvasVar = GameObject.Find("MainMenuCanvas");
+		GameObject mainMenuCanvas = GameObject.Find("MainMenuCanvas");
 		if (mainMenuUi == null) {
-			mainMenuUi = MainMenuCanvasVar.GetComponent<MainMenuUiManager>();
+			mainMenuUi = mainMenuCanvas.GetComponent<MainMenuUiManager>();
 		}
 		Log.Debug("NEW GAME");
 		mainMenuUi.FlashWhiteAndFadeToBlack(_StartNewGame);
@@ -368,9 +368,9 @@ public class ApplicationManager : Singleton<ApplicationManager>
 	}
 
 	public void ContinueGame() {
-		GameObject MainMenuCanvasVar = GameObject.Find("MainMenuCanvas");
+		GameObject mainMenuCanvas = GameObject.Find("MainMenuCanvas");
 		if (mainMenuUi == null) {
-			mainMenuUi = MainMenuCanvasVar.GetComponent<MainMenuUiManager>();
+			mainMenuUi = mainMenuCanvas.GetComponent<MainMenuUiManager>();
 		}
 		mainMenuUi.FlashWhiteAndFadeToBlack(_ContinueGame);
 	}
@@ -451,9 +451,9 @@ public class ApplicationManager : Singleton<ApplicationManager>
 	}
 
 	internal void StartTerrysDream() {
-		GameObject MainMenuCanvasVar = GameObject.Find("MainMenuCanvas");
+		GameObject mainMenuCanvas = GameObject.Find("MainMenuCanvas");
 		if (mainMenuUi == null) {
-			mainMenuUi = MainMenuCanvasVar.GetComponent<MainMenuUiManager>();
+			mainMenuUi = mainMenuCanvas.GetComponent<MainMenuUiManager>();
 		}
 		mainMenuUi.FlashWhiteAndFadeToBlack(delegate {
 			Singleton<LevelManager>.instance.LoadLevel("Level7", true, true, 1);

@@ -137,8 +137,8 @@ public class MainMenuUiManager : MonoBehaviour, Cat.GameManagement.IPurchaseStor
 
         // Bobs the logo between 0.1 below its scene position and that position, 1.5 s each way,
         // forever. A logo at y = 2 moves 1.9 → 2.0 → 1.9.
-        necroLogo.position = necroLogo.position.WithY(necroLogo.transform.position.y - 0.1f);
-        necroLogo.DOMoveY(necroLogo.transform.position.y + 0.1f, 1.5f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.Linear);
+        necroLogo.position = necroLogo.position.WithY(necroLogo.position.y - 0.1f);
+        necroLogo.DOMoveY(necroLogo.position.y + 0.1f, 1.5f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.Linear);
 
         bonusItemMobile.SetActive(GameSettings.IsBonusUnlocked);
         bonusItemStandalone.SetActive(GameSettings.IsBonusUnlocked);
@@ -194,14 +194,14 @@ public class MainMenuUiManager : MonoBehaviour, Cat.GameManagement.IPurchaseStor
     {
         var save = ApplicationManager.instance.SaveData;
         // It counts as a new game when there is no save or no current level.
-        var allBossBeaten = save == null || save.currLevel == null;
+        var isNewGame = save == null || save.currLevel == null;
 
         if (save != null)
             UpdateLivesText(save.currentLives, save.infiniteLives || save.temporaryInfiniteLives);
 
         // On a new game this also drops the continue item from menuItems.
-        SetContinueButtonSate(allBossBeaten);
-        infoxxx = true;
+        SetContinueButtonSate(isNewGame);
+        loadInfoReady = true;
     }
 
     /// <summary>
@@ -230,7 +230,7 @@ public class MainMenuUiManager : MonoBehaviour, Cat.GameManagement.IPurchaseStor
 
     private IEnumerator<float> WaitInfo()
     {
-        while (!infoxxx)
+        while (!loadInfoReady)
         {
             yield return 0;
         }
@@ -271,7 +271,7 @@ public class MainMenuUiManager : MonoBehaviour, Cat.GameManagement.IPurchaseStor
     {
         // Rebuilt from the items active right now.
         menuItemsList = new List<GameObject>(menuItems);
-        int removedItems = menuItemsList.RemoveAll(it => !it.gameObject.activeSelf);
+        int removedItems = menuItemsList.RemoveAll(it => !it.activeSelf);
         if (removedItems > 0)
         {
             // Selection goes back to the first item whenever something was removed, so the index
@@ -732,5 +732,5 @@ public class MainMenuUiManager : MonoBehaviour, Cat.GameManagement.IPurchaseStor
     /// <summary>
     /// Set by CheckIfNewGame and polled by WaitInfo.
     /// </summary>
-    private bool infoxxx;
+    private bool loadInfoReady;
 }

@@ -33,7 +33,7 @@ public class UiMenuItem : MonoBehaviour
         {
             // Moves 5 units right and back every 0.25 s forever; SetUpdate(true) keeps it moving
             // while the game is paused through time scale.
-            ArrowRefPos.DOLocalMoveX(ArrowRefPos.transform.localPosition.x + 5, 0.25f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.Linear).SetUpdate(true);
+            ArrowRefPos.DOLocalMoveX(ArrowRefPos.localPosition.x + 5, 0.25f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.Linear).SetUpdate(true);
         }
 
         ArrowRefPos.gameObject.SetActive(true);

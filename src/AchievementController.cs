@@ -49,14 +49,14 @@ public class AchievementController
         // exactly 20.
         if(Singleton<GameManager>.instance.DvdsCollected >= 10)
             SetAchievement(NecroAchievement.Collect10);
-        if(Singleton<GameManager>.instance.DvdsCollected == 20)
+        if(Singleton<GameManager>.instance.DvdsCollected == GameManager.MaxDVDs)
             SetAchievement(NecroAchievement.Collect20);
     }
 
     void CheckOcd()
     {
         // Both counts must be exact when either event fires: 40 torches and 16 notes.
-        if(Singleton<GameManager>.instance.TorchesLitCount == 40 && Singleton<GameManager>.instance.NotesShown == 16)
+        if(Singleton<GameManager>.instance.TorchesLitCount == GameManager.MaxTorches && Singleton<GameManager>.instance.NotesShown == GameManager.MaxNotesShown)
         {
             SetAchievement(NecroAchievement.CollectOcd);
         }
@@ -73,7 +73,7 @@ public class AchievementController
                 // strict, the 35 check inclusive.
                 if (Singleton<GameManager>.instance.playTime < 30*60)
                     finished.Add(NecroAchievement.FinishWithin30Min);
-                if (Singleton<GameManager>.instance.DvdsCollected == 20 && Singleton<GameManager>.instance.playTime <= 35 * 60)
+                if (Singleton<GameManager>.instance.DvdsCollected == GameManager.MaxDVDs && Singleton<GameManager>.instance.playTime <= 35 * 60)
                     finished.Add(NecroAchievement.FinishCollect20Within35Min);
                 if (Singleton<GameManager>.instance.deathCounter < 100)
                     finished.Add(NecroAchievement.FinishDieLessThan100);

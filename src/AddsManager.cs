@@ -137,7 +137,7 @@ public class AddsManager : Singleton<AddsManager> {
 		Time.timeScale = 1f;
 		// The GameManager may not exist, for example in the main menu, so unpausing is skipped
 		// there.
-		if ((bool)Singleton<GameManager>.instance)
+		if (Singleton<GameManager>.instance)
 			Singleton<GameManager>.instance.UnpauseGame(true);
 	}
 
@@ -148,7 +148,7 @@ public class AddsManager : Singleton<AddsManager> {
 	private void interstitialADClick(string slotID) {
 		log("interstitialADClick,slotID:" + slotID);
 		Time.timeScale = 1f;
-		if ((bool)Singleton<GameManager>.instance)
+		if (Singleton<GameManager>.instance)
 			Singleton<GameManager>.instance.UnpauseGame(true);
 	}
 
@@ -210,13 +210,13 @@ public class AddsManager : Singleton<AddsManager> {
 	/// </summary>
 	public void ShowInterstitial() {
 		canShowInterstetial = false;
-		if ((bool)Singleton<GameManager>.instance)
+		if (Singleton<GameManager>.instance)
 			Singleton<GameManager>.instance.PauseGame(openPauseMenu: false, pauseAudio: false);
 		// If no interstitial is ready, the pause made above is undone at once; otherwise the game
 		// would stay paused with no dismiss callback to resume it.
 		if (KATracking.isInterstitialAvaliable(INTERSTITIAL_SLOTID))
 			KATracking.showInterstitial(INTERSTITIAL_SLOTID);
-		else if ((bool)Singleton<GameManager>.instance)
+		else if (Singleton<GameManager>.instance)
 			Singleton<GameManager>.instance.UnpauseGame(true);
 	}
 

@@ -175,10 +175,10 @@ public class CameraController : MonoBehaviour
         UpdateCameraPosition();
     }
 
-    public void LerpPanner(Vector3 target)
+    public void LerpPanner(Vector3 targetOffset)
     {
-        if (!Utils.AlmostEqualV3(target, pannerLerpedOffset))
-            pannerLerpedOffset = Vector3.SmoothDamp(pannerLerpedOffset, target, ref pannerLerpVelocity, pannerLerpVal);
+        if (!Utils.AlmostEqualV3(targetOffset, pannerLerpedOffset))
+            pannerLerpedOffset = Vector3.SmoothDamp(pannerLerpedOffset, targetOffset, ref pannerLerpVelocity, pannerLerpVal);
 
     }
 

@@ -81,19 +81,19 @@ namespace DebugUtils
                 {
                     types = System.Array.FindAll(e.Types, t => t != null);
                 }
-                foreach (var _item in types)
+                foreach (var type in types)
                 {
-                    if (!_item.Name.Contains("Collider2D"))
+                    if (!type.Name.Contains("Collider2D"))
                         continue;
 
-                    MethodInfo[] methods = _item.GetMethods();
+                    MethodInfo[] methods = type.GetMethods();
                     foreach (var method in methods)
                     {
                         if(method.Name.Contains("OnCollision") || method.Name.Contains("OnTrigger"))
                         {
-                            if(!implementations.Contains(_item))
+                            if(!implementations.Contains(type))
                             {
-                                implementations.Add(_item);
+                                implementations.Add(type);
                                 break;
                             }
                         }
@@ -102,20 +102,20 @@ namespace DebugUtils
                 }
             }
 
-            int numColliders = 0;
+            int numComponents = 0;
 
             GameObject[] all = GameObject.FindObjectsOfType<GameObject>();
 
             foreach (var item in all)
             {
-                foreach (var _item in implementations)
+                foreach (var implementation in implementations)
                 {
-                    Component c = item.GetComponent(_item);
+                    Component c = item.GetComponent(implementation);
                     if (c != null)
-                        numColliders++;
+                        numComponents++;
                 }
             }
-            Log.Debug("Components with physics implementations: {0}", numColliders);
+            Log.Debug("Components with physics implementations: {0}", numComponents);
         }
     }
 }

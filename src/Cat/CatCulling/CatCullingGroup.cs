@@ -70,13 +70,13 @@ namespace Cat.CatCulling
             Cullables.Clear();
 
             // AnyCullable widens the search from SineBehaviour to every CullableMonobehaviour.
-            CullableMonobehaviour[] sineBehaviors = AnyCullable ? FindObjectsOfType<CullableMonobehaviour>() : FindObjectsOfType<SineBehaviour>();
+            CullableMonobehaviour[] candidates = AnyCullable ? FindObjectsOfType<CullableMonobehaviour>() : FindObjectsOfType<SineBehaviour>();
 
             if(CullingType == ECullingGroupObjectArea.Box)
             {
                 Bounds bounds = new Bounds(transform.position, ObjectsArea);
 
-                foreach (CullableMonobehaviour cullable in sineBehaviors)
+                foreach (CullableMonobehaviour cullable in candidates)
                 {
                     if(bounds.Contains(cullable.transform.position))
                     {
